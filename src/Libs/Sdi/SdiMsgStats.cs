@@ -1,0 +1,463 @@
+using System;
+using System.IO;
+using System.Collections;
+using QuataTro.Automation;
+using QuataTro.Util;
+
+namespace QuataTro.Sdi
+{
+    public class SdiDisagreementInfo : ISdiDisagreementInfo
+    {
+        protected DateTime mTimeStamp;
+        protected UInt32 mToken;
+        protected Double mValue;
+        protected Double mMedian;
+
+        public DateTime TimeStamp
+        {
+            get { return mTimeStamp; }
+            set { mTimeStamp = value; }
+        }
+
+        public UInt32 Token
+        {
+            get { return mToken; }
+            set { mToken = value; }
+        }
+
+        public Double Value
+        {
+            get { return mValue; }
+            set { mValue = value; }
+        }
+
+        public Double Median
+        {
+            get { return mMedian; }
+            set { mMedian = value; }
+        }          
+    }
+
+    public class GetSEDisagreeHistoryRqst : SdiMessage
+    {
+        new public static SdiMsgType MsgType = SdiMsgType.GetSEDisagreeHistory;
+        public GetSEDisagreeHistoryRqst()
+            : base(0, true)
+        {
+            Hdr.MsgType = MsgType;
+        }
+        public GetSEDisagreeHistoryRqst(SdiHeader hdr)
+            : base(hdr)
+        {
+        }
+        public override void Write(IBinaryWriter writer, bool isRetry)
+        {
+            if (HasSdiHeader)
+            {
+                Hdr.Write(writer, isRetry);
+            }
+        }
+        public override void Read(IBinaryReader reader)
+        {
+        }
+    }
+    public class GetSEDisagreeHistoryRply : SdiMessage
+    {
+        new public static SdiMsgType MsgType = SdiMsgType.GetSEDisagreeHistory;
+
+        public GetSEDisagreeHistoryRply(SdiHeader hdr)
+            : base(hdr)
+        {
+        }
+
+        public GetSEDisagreeHistoryRply(GetSEDisagreeHistoryRqst rqst)
+            : base(2, true)
+        {
+            Hdr.MsgType = MsgType;
+            Hdr.UserContext = rqst.Hdr.UserContext;
+        }
+
+        protected byte[] m_Data;
+
+        protected UInt16 mCount;
+        protected SdiDisagreementInfo[] mDisagreementList;
+
+        public UInt16 Count
+        {
+            get { return mCount; }
+            set { mCount = value; }
+        }
+
+        public SdiDisagreementInfo[] SEDisagreementHistoryList
+        {
+            get { return mDisagreementList; }
+            set { mDisagreementList = value; }
+        }
+
+        public override void Write(IBinaryWriter writer, bool isRetry)
+        {
+            if (HasSdiHeader)
+            {
+                if (!isRetry)
+                {
+                    Hdr.MsgSize += (uint)m_Data.Length;
+                }
+                Hdr.Write(writer, isRetry);
+            }
+            writer.Write(Count);
+            writer.Write(m_Data);
+        }
+        public override void Read(IBinaryReader reader)
+        {
+            ArrayList disagreementList = new ArrayList();
+            Count = reader.ReadUInt16();
+            long dataLength = (long)Hdr.MsgSize - SdiHeader.SizeOf - 2;
+            if (dataLength < 0 || dataLength > int.MaxValue)
+                throw new InvalidDataException("Message size does not match the payload.");
+            m_Data = reader.ReadByteArray((int)dataLength);
+            BinaryReader LM_Binary = new System.IO.BinaryReader(new MemoryStream(m_Data));
+            TimeSpec time = new TimeSpec();
+            while (LM_Binary.BaseStream.Position != LM_Binary.BaseStream.Length)
+            {
+                SdiDisagreementInfo LM_Disagreement = new SdiDisagreementInfo();
+
+                try
+                {
+                    time.Seconds = LM_Binary.ReadUInt32();
+                    time.Nanoseconds = LM_Binary.ReadInt32();
+                    LM_Disagreement.TimeStamp = time.ToUTCDateTime();
+
+                    LM_Disagreement.Token = LM_Binary.ReadUInt32();
+                    LM_Disagreement.Value = LM_Binary.ReadDouble();
+                    LM_Disagreement.Median = LM_Binary.ReadDouble();
+                }
+                catch (EndOfStreamException)
+                { 
+                    break;
+                }
+
+                disagreementList.Add(LM_Disagreement);
+            }
+
+            mDisagreementList = (SdiDisagreementInfo[])disagreementList.ToArray(typeof(SdiDisagreementInfo));
+        }
+    }
+
+    public class GetSEDisagreeActiveRqst : SdiMessage
+    {
+        new public static SdiMsgType MsgType = SdiMsgType.GetSEDisagreeActive;
+        public GetSEDisagreeActiveRqst()
+            : base(0, true)
+        {
+            Hdr.MsgType = MsgType;
+        }
+        public GetSEDisagreeActiveRqst(SdiHeader hdr)
+            : base(hdr)
+        {
+        }
+        public override void Write(IBinaryWriter writer, bool isRetry)
+        {
+            if (HasSdiHeader)
+            {
+                Hdr.Write(writer, isRetry);
+            }
+        }
+        public override void Read(IBinaryReader reader)
+        {
+        }
+    }
+
+    public class GetSEDisagreeActiveRply : SdiMessage
+    {
+        new public static SdiMsgType MsgType = SdiMsgType.GetSEDisagreeActive;
+
+        public GetSEDisagreeActiveRply(SdiHeader hdr)
+            : base(hdr)
+        {
+        }
+
+        public GetSEDisagreeActiveRply(GetSEDisagreeActiveRqst rqst)
+            : base(2, true)
+        {
+            Hdr.MsgType = MsgType;
+            Hdr.UserContext = rqst.Hdr.UserContext;
+        }
+
+        protected byte[] m_Data;
+
+        protected UInt16 mCount;
+        protected SdiDisagreementInfo[] mDisagreementList;
+
+        public UInt16 Count
+        {
+            get { return mCount; }
+            set { mCount = value; }
+        }
+
+        public SdiDisagreementInfo[] SEDisagreementActiveList
+        {
+            get { return mDisagreementList; }
+            set { mDisagreementList = value; }
+        }
+
+        public override void Write(IBinaryWriter writer, bool isRetry)
+        {
+            if (HasSdiHeader)
+            {
+                if (!isRetry)
+                {
+                    Hdr.MsgSize += (uint)m_Data.Length;
+                }
+                Hdr.Write(writer, isRetry);
+            }
+            writer.Write(Count);
+            writer.Write(m_Data);
+        }
+        public override void Read(IBinaryReader reader)
+        {
+            ArrayList disagreementList = new ArrayList();
+            Count = reader.ReadUInt16();
+            long dataLength = (long)Hdr.MsgSize - SdiHeader.SizeOf - 2;
+            if (dataLength < 0 || dataLength > int.MaxValue)
+                throw new InvalidDataException("Message size does not match the payload.");
+            m_Data = reader.ReadByteArray((int)dataLength);
+            BinaryReader LM_Binary = new System.IO.BinaryReader(new MemoryStream(m_Data));
+            TimeSpec time = new TimeSpec();
+            while (LM_Binary.BaseStream.Position != LM_Binary.BaseStream.Length)
+            {
+                SdiDisagreementInfo LM_Disagreement = new SdiDisagreementInfo();
+
+                try
+                {
+                    time.Seconds = LM_Binary.ReadUInt32();
+                    time.Nanoseconds = LM_Binary.ReadInt32();
+                    LM_Disagreement.TimeStamp = time.ToUTCDateTime();
+
+                    LM_Disagreement.Token = LM_Binary.ReadUInt32();
+                    LM_Disagreement.Value = LM_Binary.ReadDouble();
+                    LM_Disagreement.Median = LM_Binary.ReadDouble();
+                }
+                catch (EndOfStreamException)
+                {
+                    break;
+                }
+
+                disagreementList.Add(LM_Disagreement);
+            }
+
+            mDisagreementList = (SdiDisagreementInfo[])disagreementList.ToArray(typeof(SdiDisagreementInfo));
+        }
+    }
+
+    public class GetOutputDisagreeHistoryRqst : SdiMessage
+    {
+        new public static SdiMsgType MsgType = SdiMsgType.GetOutputDisagreeHistory;
+        public GetOutputDisagreeHistoryRqst()
+            : base(0, true)
+        {
+            Hdr.MsgType = MsgType;
+        }
+        public GetOutputDisagreeHistoryRqst(SdiHeader hdr)
+            : base(hdr)
+        {
+        }
+        public override void Write(IBinaryWriter writer, bool isRetry)
+        {
+            if (HasSdiHeader)
+            {
+                Hdr.Write(writer, isRetry);
+            }
+        }
+        public override void Read(IBinaryReader reader)
+        {
+        }
+    }
+
+    public class GetOutputDisagreeHistoryRply : SdiMessage
+    {
+        new public static SdiMsgType MsgType = SdiMsgType.GetOutputDisagreeHistory;
+
+        public GetOutputDisagreeHistoryRply(SdiHeader hdr)
+            : base(hdr)
+        {
+        }
+
+        public GetOutputDisagreeHistoryRply(GetOutputDisagreeHistoryRqst rqst)
+            : base(2, true)
+        {
+            Hdr.MsgType = MsgType;
+            Hdr.UserContext = rqst.Hdr.UserContext;
+        }
+
+        protected byte[] m_Data;
+
+        protected UInt16 mCount;
+        protected SdiDisagreementInfo[] mDisagreementList;
+
+        public UInt16 Count
+        {
+            get { return mCount; }
+            set { mCount = value; }
+        }
+
+        public SdiDisagreementInfo[] OutputDisagreementHistoryList
+        {
+            get { return mDisagreementList; }
+            set { mDisagreementList = value; }
+        }
+
+        public override void Write(IBinaryWriter writer, bool isRetry)
+        {
+            if (HasSdiHeader)
+            {
+                if (!isRetry)
+                {
+                    Hdr.MsgSize += (uint)m_Data.Length;
+                }
+                Hdr.Write(writer, isRetry);
+            }
+            writer.Write(Count);
+            writer.Write(m_Data);
+        }
+        public override void Read(IBinaryReader reader)
+        {
+            ArrayList disagreementList = new ArrayList();
+            Count = reader.ReadUInt16();
+            long dataLength = (long)Hdr.MsgSize - SdiHeader.SizeOf - 2;
+            if (dataLength < 0 || dataLength > int.MaxValue)
+                throw new InvalidDataException("Message size does not match the payload.");
+            m_Data = reader.ReadByteArray((int)dataLength);
+            BinaryReader LM_Binary = new System.IO.BinaryReader(new MemoryStream(m_Data));
+            TimeSpec time = new TimeSpec();
+            while (LM_Binary.BaseStream.Position != LM_Binary.BaseStream.Length)
+            {
+                SdiDisagreementInfo LM_Disagreement = new SdiDisagreementInfo();
+
+                try
+                {
+                    time.Seconds = LM_Binary.ReadUInt32();
+                    time.Nanoseconds = LM_Binary.ReadInt32();
+                    LM_Disagreement.TimeStamp = time.ToUTCDateTime();
+
+                    LM_Disagreement.Token = LM_Binary.ReadUInt32();
+                    LM_Disagreement.Value = LM_Binary.ReadDouble();
+                    LM_Disagreement.Median = LM_Binary.ReadDouble();
+                }
+                catch (EndOfStreamException)
+                {
+                    break;
+                }
+
+                disagreementList.Add(LM_Disagreement);
+            }
+
+            mDisagreementList = (SdiDisagreementInfo[])disagreementList.ToArray(typeof(SdiDisagreementInfo));
+        }
+    }
+
+    public class GetOutputDisagreeActiveRqst : SdiMessage
+    {
+        new public static SdiMsgType MsgType = SdiMsgType.GetOutputDisagreeActive;
+        public GetOutputDisagreeActiveRqst()
+            : base(0, true)
+        {
+            Hdr.MsgType = MsgType;
+        }
+        public GetOutputDisagreeActiveRqst(SdiHeader hdr)
+            : base(hdr)
+        {
+        }
+        public override void Write(IBinaryWriter writer, bool isRetry)
+        {
+            if (HasSdiHeader)
+            {
+                Hdr.Write(writer, isRetry);
+            }
+        }
+        public override void Read(IBinaryReader reader)
+        {
+        }
+    }
+
+    public class GetOutputDisagreeActiveRply : SdiMessage
+    {
+        new public static SdiMsgType MsgType = SdiMsgType.GetOutputDisagreeActive;
+
+        public GetOutputDisagreeActiveRply(SdiHeader hdr)
+            : base(hdr)
+        {
+        }
+
+        public GetOutputDisagreeActiveRply(GetOutputDisagreeActiveRqst rqst)
+            : base(2, true)
+        {
+            Hdr.MsgType = MsgType;
+            Hdr.UserContext = rqst.Hdr.UserContext;
+        }
+
+        protected byte[] m_Data;
+
+        protected UInt16 mCount;
+        protected SdiDisagreementInfo[] mDisagreementList;
+
+        public UInt16 Count
+        {
+            get { return mCount; }
+            set { mCount = value; }
+        }
+
+        public SdiDisagreementInfo[] OuputDisagreementActiveList
+        {
+            get { return mDisagreementList; }
+            set { mDisagreementList = value; }
+        }
+
+        public override void Write(IBinaryWriter writer, bool isRetry)
+        {
+            if (HasSdiHeader)
+            {
+                if (!isRetry)
+                {
+                    Hdr.MsgSize += (uint)m_Data.Length;
+                }
+                Hdr.Write(writer, isRetry);
+            }
+            writer.Write(Count);
+            writer.Write(m_Data);
+        }
+        public override void Read(IBinaryReader reader)
+        {
+            ArrayList disagreementList = new ArrayList();
+            Count = reader.ReadUInt16();
+            long dataLength = (long)Hdr.MsgSize - SdiHeader.SizeOf - 2;
+            if (dataLength < 0 || dataLength > int.MaxValue)
+                throw new InvalidDataException("Message size does not match the payload.");
+            m_Data = reader.ReadByteArray((int)dataLength);
+            BinaryReader LM_Binary = new System.IO.BinaryReader(new MemoryStream(m_Data));
+            TimeSpec time = new TimeSpec();
+            while (LM_Binary.BaseStream.Position != LM_Binary.BaseStream.Length)
+            {
+                SdiDisagreementInfo LM_Disagreement = new SdiDisagreementInfo();
+
+                try
+                {
+                    time.Seconds = LM_Binary.ReadUInt32();
+                    time.Nanoseconds = LM_Binary.ReadInt32();
+                    LM_Disagreement.TimeStamp = time.ToUTCDateTime();
+
+                    LM_Disagreement.Token = LM_Binary.ReadUInt32();
+                    LM_Disagreement.Value = LM_Binary.ReadDouble();
+                    LM_Disagreement.Median = LM_Binary.ReadDouble();
+                }
+                catch (EndOfStreamException)
+                {
+                    break;
+                }
+
+                disagreementList.Add(LM_Disagreement);
+            }
+
+            mDisagreementList = (SdiDisagreementInfo[])disagreementList.ToArray(typeof(SdiDisagreementInfo));
+        }
+    }
+}

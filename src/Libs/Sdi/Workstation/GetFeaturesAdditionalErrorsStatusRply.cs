@@ -1,0 +1,62 @@
+using QuataTro.Util;
+using QuataTro.Automation;
+
+namespace QuataTro.Sdi.Workstation
+{
+	/// <summary>
+	/// Summary description for GetFeaturesAdditionalErrorsStatusRply.
+	/// </summary>
+	public class GetFeaturesAdditionalErrorsStatusRply : WorkstationSdiMessage
+	{
+		public static WorkstationSdiMsgType MsgType = WorkstationSdiMsgType.GetFeaturesAdditionalErrorsStatusRqst;
+
+		private string m_WorkstationIntercomMessage;
+		
+		public GetFeaturesAdditionalErrorsStatusRply( WorkstationSdiHeader wkstnHeader ) : base( wkstnHeader )
+		{
+		}
+
+		public GetFeaturesAdditionalErrorsStatusRply( GetFeaturesAdditionalErrorsStatusRqst rqst ) : base ( (WorkstationSdiMessage) rqst )
+		{
+		}
+		
+		public string WorkstationIntercomMessage
+		{
+			get
+			{
+				return m_WorkstationIntercomMessage;
+			}
+			set
+			{
+				m_WorkstationIntercomMessage = value;
+			}
+		}
+		
+
+		public override void Write( IBinaryWriter writer, bool isRetry )
+		{
+			Hdr.MsgSize = (uint) ( WorkstationSdiHeader.SizeOf );
+			if( m_WorkstationIntercomMessage == null )
+			{
+				m_WorkstationIntercomMessage = "";
+			}
+			Hdr.MsgSize += (uint) (System.Text.Encoding.UTF8.GetByteCount(m_WorkstationIntercomMessage) + (uint) SdiMessage.LpStrLen );
+	
+			this.WriteFullHeader( writer, isRetry );
+			writer.Write( System.Text.Encoding.UTF8.GetByteCount(m_WorkstationIntercomMessage) );
+
+			var byteArray = System.Text.Encoding.UTF8.GetBytes( m_WorkstationIntercomMessage );
+			writer.Write(byteArray);
+		}
+		public override void Read( IBinaryReader reader )
+		{
+			var messageStringLength = reader.ReadInt32();
+
+			if( messageStringLength > 0 )
+			{
+				var bytesString = reader.ReadByteArray(messageStringLength);
+				m_WorkstationIntercomMessage = System.Text.Encoding.UTF8.GetString(bytesString);
+			}
+		}	
+	}
+}

@@ -1,0 +1,35 @@
+namespace QuataTro.Sdi.Workstation
+{
+    public class GetXMLMasterSymbolTableRqst : WorkstationSdiMessage
+    {
+        public static WorkstationSdiMsgType MsgType = WorkstationSdiMsgType.GetXMLMasterSymbolTable;
+
+        #region Constructors
+
+        public GetXMLMasterSymbolTableRqst()
+            : base(GetXMLMasterSymbolTableRqst.MsgType)
+        {
+        }
+        public GetXMLMasterSymbolTableRqst(WorkstationSdiHeader wkstnHeader)
+            : base(wkstnHeader)
+        {
+            Hdr.UserContext = wkstnHeader.Hdr.UserContext;
+        }
+
+        #endregion // Constructors
+
+        #region Methods
+        
+        public override void Write(Util.IBinaryWriter writer,
+                                   bool isRetry)
+        {
+            Hdr.MsgSize = WorkstationSdiHeader.SizeOf;
+            WriteFullHeader(writer, isRetry);
+        }
+        public override void Read(QuataTro.Util.IBinaryReader reader)
+        {
+            // Nothing.
+        }
+        #endregion // Methods
+    }
+}
