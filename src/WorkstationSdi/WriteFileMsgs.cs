@@ -6,6 +6,7 @@ using System.Text;
 using QuataTro.Automation;
 using QuataTro.Util;
 using QuataTro.Sdi;
+using QuataTro.Sdi.Classic;
 
 namespace QuataTro.Sdi.Workstation
 {

@@ -1,0 +1,4 @@
+// Imported by AcfgUtils/Messages/PackInfo.cs; none of its members is needed.
+namespace QuataTro.Log
+{
+}

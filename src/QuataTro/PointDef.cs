@@ -1,0 +1,4 @@
+// Imported by GetHistorianDataSourcesRply.cs; none of its members is needed.
+namespace QuataTro.PointDef
+{
+}
