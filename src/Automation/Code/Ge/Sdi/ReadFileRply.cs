@@ -21,6 +21,7 @@ namespace QuataTro.Sdi.Classic
             : base(0, true)
         {
             m_SdiHeader.UserContext = hdr.UserContext;
+            m_SdiHeader.MsgSize = hdr.MsgSize;
         }
 
         protected UInt16 m_Status;

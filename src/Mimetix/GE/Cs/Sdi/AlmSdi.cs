@@ -12,7 +12,7 @@ namespace QuataTro.Sdi.Classic
 
         public GetSignalDataRply()
         {
-
+            SysHdr.Cmd = MsgType;
         }
 
         public string Name
