@@ -670,7 +670,7 @@ namespace QuataTro.Sdi.Workstation
 			}
 
 			this.Hdr.MsgSize = (uint)( 
-				8						// flags and count
+				WorkstationSdiHeader.SizeOf + 8	// header, flags and count
 				+ numVars * msgBytesPerVar
 				+ TimeSpec.NumBytes 
 				+ 4						// data byte count
