@@ -113,6 +113,7 @@ namespace QuataTro.Sdi
         public ProfilerResetSend()
             : base(0, true)
         {
+            Hdr.MsgType = MsgType;
         }// end ProfilerResetSend() [constructor]
 
         override public void Write(IBinaryWriter writer, bool isRetry)
@@ -139,7 +140,6 @@ namespace QuataTro.Sdi
         }// end Write()
         override public void Read(IBinaryReader reader)
         {
-            Hdr.Read(reader);
         }// end Read()
     }// end ProfilerResetReply
 
