@@ -15,6 +15,7 @@ namespace QuataTro.Sdi.Tests
         private const uint Ctx = 0xCAFE0005;
 
         private static readonly DataType Bool = (DataType)DataType.Types.BOOL;
+        private static readonly DataType Int16 = (DataType)DataType.Types.INT_16;
         private static readonly DataType Int32 = (DataType)DataType.Types.INT_32;
         private static readonly DataType Fp64 = (DataType)DataType.Types.FP_64;
 
@@ -36,6 +37,13 @@ namespace QuataTro.Sdi.Tests
             Assert.Equal((uint)bytes.Length, hdr.MsgSize);
             Assert.Equal(Ctx, hdr.UserContext);
             return bytes;
+        }
+
+        /// <summary>Reads the message and checks that it took every byte.</summary>
+        private static void ReadAll(SdiMessage msg, IBinaryReader reader, byte[] bytes)
+        {
+            msg.Read(reader);
+            Assert.Equal(bytes.Length, reader.BytesRead);
         }
 
         private static void Header(IBinaryWriter w, SdiMsgType type, int payload)
@@ -80,8 +88,7 @@ namespace QuataTro.Sdi.Tests
             hdr = new SdiHeader();
             hdr.Read(reader);
             GetProfilerConfigReply config = new GetProfilerConfigReply(hdr);
-            config.Read(reader);
-            Assert.Equal(bytes.Length, reader.BytesRead);
+            ReadAll(config, reader, bytes);
             Assert.Equal(1, config.ProfilerEnabled);
             Assert.Equal(25000000UL, config.TicksPerSec);
         }
@@ -109,8 +116,7 @@ namespace QuataTro.Sdi.Tests
             SdiHeader hdr;
             IBinaryReader reader = Wire.Open(bytes, out hdr);
             DamVarListAddRqst back = new DamVarListAddRqst(hdr);
-            back.Read(reader);
-            Assert.Equal(bytes.Length, reader.BytesRead);
+            ReadAll(back, reader, bytes);
             Assert.Equal(4, back.FrameRateMultiplier);
             Assert.True(back.GetAttributes);
             Assert.Equal(3, back.NumVars);
@@ -131,8 +137,7 @@ namespace QuataTro.Sdi.Tests
             reader = Wire.Open(bytes, out hdr);
             DamVarListDataMsg data = new DamVarListDataMsg(hdr);
             data.HasAttributes = true;
-            data.Read(reader);
-            Assert.Equal(bytes.Length, reader.BytesRead);
+            ReadAll(data, reader, bytes);
             AssertTime(data.TimeStamp);
 
             DamVarListDataMsg.Var var = data.GetNextVar(Int32, null);
@@ -169,8 +174,7 @@ namespace QuataTro.Sdi.Tests
             SdiHeader hdr;
             IBinaryReader reader = Wire.Open(bytes, out hdr);
             DamIONetEgdListAddRqst ioBack = new DamIONetEgdListAddRqst(hdr);
-            ioBack.Read(reader);
-            Assert.Equal(bytes.Length, reader.BytesRead);
+            ReadAll(ioBack, reader, bytes);
             Assert.True(ioBack.GetPrevote);
             Assert.Equal(io.VarNames, ioBack.VarNames);
 
@@ -183,8 +187,7 @@ namespace QuataTro.Sdi.Tests
             Assert.Equal(new byte[] { 2, 0, 0x0D, 0x0C, 0x0B, 0x0A, 2, 0, 0, 0 }, bytes[12..22]);
             reader = Wire.Open(bytes, out hdr);
             DamEgdListAddRqst egdBack = new DamEgdListAddRqst(hdr);
-            egdBack.Read(reader);
-            Assert.Equal(bytes.Length, reader.BytesRead);
+            ReadAll(egdBack, reader, bytes);
             Assert.Equal(0x0A0B0C0Du, egdBack.ProducerID);
             Assert.Equal(egd.VarNames, egdBack.VarNames);
             Sent(new DamIONetEgdListAddRply(io), SdiMsgType.DamIONetEGDListAdd, 0);
@@ -207,8 +210,7 @@ namespace QuataTro.Sdi.Tests
             });
             reader = Wire.Open(bytes, out hdr);
             DamEgdListDataMsg data = new DamEgdListDataMsg(hdr);
-            data.Read(reader);
-            Assert.Equal(bytes.Length, reader.BytesRead);
+            ReadAll(data, reader, bytes);
             AssertTime(data.TimeStamp);
             Assert.Equal(1, data.NumEntriesPerVar);
             Assert.Equal(2, data.InvalidListFlags);
@@ -275,8 +277,7 @@ namespace QuataTro.Sdi.Tests
             });
             reader = Wire.Open(bytes, out hdr);
             DamProfilerListData list = new DamProfilerListData(2, 1);
-            list.Read(reader);
-            Assert.Equal(bytes.Length, reader.BytesRead);
+            ReadAll(list, reader, bytes);
             Assert.Equal(2, list.Data.MsgVersion);
             AssertTime(list.Data.Time);
             Assert.Equal(1, list.Data.InvalidList);
@@ -293,6 +294,109 @@ namespace QuataTro.Sdi.Tests
 
             bytes = Sent(WithCtx(new DamProfilerListDeleteSend()), SdiMsgType.DamProfilerListDelete, 0);
             Assert.Equal(1011, BitConverter.ToInt32(bytes, 0));
+        }
+
+        [Fact]
+        public void ListAddReadCountsAndBadSizes()
+        {
+            byte[] bytes = Wire.Build(delegate(IBinaryWriter w)
+            {
+                Header(w, SdiMsgType.DamVarListAdd, 8 + 4);
+                w.Write((ushort)1);
+                w.Write((ushort)2);
+                w.Write(5);
+                w.Write(0x06000010u);
+            });
+            SdiHeader hdr;
+            IBinaryReader reader = Wire.Open(bytes, out hdr);
+            DamVarListAddRqst add = new DamVarListAddRqst(hdr);
+            ReadAll(add, reader, bytes);
+            Assert.False(add.GetAttributes);
+            Assert.Equal(5, add.NumVars);
+            Assert.Equal(new uint[] { 0x06000010 }, add.Tokens);
+            reader = Wire.Open(bytes, out hdr);
+            hdr.MsgSize = 12 + 7;
+            Assert.Throws<InvalidDataException>(delegate { new DamVarListAddRqst(hdr).Read(reader); });
+
+            reader = Wire.Open(Wire.Build(delegate(IBinaryWriter w)
+            {
+                Header(w, SdiMsgType.DamIONetEGDListAdd, 12);
+                w.Write(0UL);
+                w.Write(-1);
+            }), out hdr);
+            Assert.Throws<InvalidDataException>(delegate { new DamIONetEgdListAddRqst(hdr).Read(reader); });
+            reader = Wire.Open(Wire.Build(delegate(IBinaryWriter w)
+            {
+                Header(w, SdiMsgType.DamEGDListAdd, 10);
+                w.Write((ushort)0);
+                w.Write(0u);
+                w.Write(-1);
+            }), out hdr);
+            Assert.Throws<InvalidDataException>(delegate { new DamEgdListAddRqst(hdr).Read(reader); });
+        }
+
+        [Fact]
+        public void VarListDataWithoutAttributesAndBadSizes()
+        {
+            DamVarListDataMsg sent = new DamVarListDataMsg(Ctx, false, new byte[8 + 4 + 2]);
+            sent.TimeStamp = new TimeSpec(1700000000u, 500);
+            DamVarListDataMsg.Var var = sent.GetNextVar(Int32, null);
+            Assert.True(var.SetValue(-9));
+            var = sent.GetNextVar(Int16, var);
+            Assert.Equal(12, var.Offset);
+            Assert.True(var.SetValue(300));
+            Assert.False(var.SetValue(70000));
+            var.Quality = (LiveQualityFlag)0xC0;
+            Assert.Equal(0, (int)var.Quality);
+            byte[] bytes = Sent(sent, SdiMsgType.DamVarListData, 14);
+            Assert.Equal(new byte[] { 0xF7, 0xFF, 0xFF, 0xFF, 0x2C, 1 }, bytes[20..]);
+
+            SdiHeader hdr;
+            IBinaryReader reader = Wire.Open(bytes, out hdr);
+            DamVarListDataMsg back = new DamVarListDataMsg(hdr);
+            ReadAll(back, reader, bytes);
+            AssertTime(back.TimeStamp);
+            Assert.Equal((short)300, back.GetVar(Int16, 12).GetValue());
+            Assert.Null(back.GetVar(Int16, 14));
+
+            DamVarListDataMsg tight = new DamVarListDataMsg(Ctx, true, new byte[8 + 4 + 1]);
+            var = tight.GetNextVar(Int32, null);
+            var.Quality = (LiveQualityFlag)0xC0;
+            Assert.Equal(0, (int)var.Quality);
+            Assert.Equal(0, tight.Data[12]);
+
+            reader = Wire.Open(bytes, out hdr);
+            hdr.MsgSize = 8;
+            Assert.Throws<InvalidDataException>(delegate { new DamVarListDataMsg(hdr).Read(reader); });
+        }
+
+        [Fact]
+        public void EgdDataShortDataAndTypeByte()
+        {
+            DamEgdListDataMsg shortData = new DamEgdListDataMsg(Ctx, new byte[9]);
+            shortData.NumEntriesPerVar = 3;
+            shortData.InvalidListFlags = 5;
+            Assert.Equal(3, shortData.NumEntriesPerVar);
+            Assert.Equal(0, shortData.InvalidListFlags);
+            Assert.Null(shortData.GetNextVar(null));
+
+            DamEgdListDataMsg sent = new DamEgdListDataMsg(Ctx, new byte[10 + 3 + 7]);
+            DamEgdListDataMsg.Var var = sent.GetNextVar(null);
+            Assert.True(var.DataType == DataType.UNDEFINED);
+            var.DataType = DataType.UNDEFINED;
+            var.Health = (VarHealthFlag)0x0102;
+            var = sent.GetNextVar(var);
+            Assert.Equal(13, var.Offset);
+            var.DataType = (DataType)DataType.Types.UINT_32;
+            Assert.True(var.SetValue(123456u));
+            byte[] bytes = Sent(sent, SdiMsgType.DamEGDListData, 20);
+            Assert.Equal(new byte[] { 0xFF, 2, 1, 7, 0, 0, 0x40, 0xE2, 1, 0 }, bytes[22..]);
+
+            SdiHeader hdr;
+            IBinaryReader reader = Wire.Open(bytes, out hdr);
+            DamEgdListDataMsg back = new DamEgdListDataMsg(hdr);
+            ReadAll(back, reader, bytes);
+            Assert.Equal(123456u, back.GetNextVar(back.GetNextVar(null)).GetValue());
         }
     }
 }
