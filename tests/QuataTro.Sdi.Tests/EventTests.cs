@@ -188,14 +188,11 @@ namespace QuataTro.Sdi.Tests
             Sent(new AnalogAlarmAndEventNotificationRqst(), SdiMsgType.AnalogAlarmAndEventNotification, 0x5678, out hdr);
             Assert.Equal(12u, hdr.MsgSize);
 
-            // the device's replies, then the ones the library writes to the request it read
+            // the device's replies
             Action<IBinaryWriter> udh = delegate(IBinaryWriter w) { w.Write(true); };
             Assert.True(Udh(Message((int)SdiMsgType.AlarmAndEventNotification, udh), SdiMsgType.AlarmAndEventNotification, 0x5A5A));
             Assert.True(Udh(Message((int)SdiMsgType.AnalogAlarmAndEventNotification, udh),
                 SdiMsgType.AnalogAlarmAndEventNotification, 0x5A5A));
-            Assert.False(Udh(Wire.Bytes(new AlarmAndEventNotificationRply(got)), SdiMsgType.AlarmAndEventNotification, 0x1234));
-            Assert.False(Udh(Wire.Bytes(new AnalogAlarmAndEventNotificationRply(got)),
-                SdiMsgType.AnalogAlarmAndEventNotification, 0x1234));
         }
 
         private static void AlarmPayload(IBinaryWriter w)

@@ -39,7 +39,7 @@ namespace QuataTro.Sdi
         public static SdiMsgType MsgType = SdiMsgType.AnalogAlarmAndEventNotification;
         public AnalogAlarmAndEventNotificationRply(SdiHeader hdr) : base(hdr) { }
         public AnalogAlarmAndEventNotificationRply(AlarmAndEventNotificationRqst rqst)
-            : base(1, true)
+            : base(0, true)
         {
             Hdr.MsgType = MsgType;
             Hdr.UserContext = rqst.Hdr.UserContext;
@@ -56,7 +56,6 @@ namespace QuataTro.Sdi
         {
             if (HasSdiHeader)
                 Hdr.Write(writer, isRetry);
-            writer.Write(m_UdhCommunicator);
         }
 
         public override void Read(IBinaryReader reader)

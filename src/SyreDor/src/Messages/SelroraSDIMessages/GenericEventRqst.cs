@@ -35,7 +35,7 @@ namespace QuataTro.Sdi
         public static SdiMsgType MsgType = SdiMsgType.AlarmAndEventNotification;
         public AlarmAndEventNotificationRply(SdiHeader hdr) : base(hdr) { }
         public AlarmAndEventNotificationRply(AlarmAndEventNotificationRqst rqst)
-            : base(1, true)
+            : base(0, true)
         {
             Hdr.MsgType = MsgType;
             Hdr.UserContext = rqst.Hdr.UserContext;
@@ -47,7 +47,6 @@ namespace QuataTro.Sdi
         {
             if (HasSdiHeader)
                 Hdr.Write(writer, isRetry);
-            writer.Write(m_UdhCommunicator);
         }
 
         public override void Read(IBinaryReader reader)
