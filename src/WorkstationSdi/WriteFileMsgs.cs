@@ -447,7 +447,7 @@ namespace QuataTro.Sdi.Workstation
 				FileInfo fi = new FileInfo(LocalFileName);
 				fileSize = fi.Exists ? fi.Length : 0;
 				fStream = new FileStream(LocalFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-				Hdr.MsgSize = WorkstationSdiHeader.SizeOf + sizeof(uint) + sizeof(UInt64) + sizeof(UInt64) + sizeof(UInt64);
+				Hdr.MsgSize = WorkstationSdiHeader.SizeOf + sizeof(uint) + sizeof(UInt64) + sizeof(UInt64) + sizeof(UInt64) + (uint)fileSize;
 				WriteFullHeader(writer, false);
 				writer.Write( (uint)fileSize );
 				writer.Write( (UInt64)fi.CreationTime.Ticks );

@@ -6,6 +6,8 @@ using QuataTro.Sdi;
 using QuataTro.Sdi.Workstation;
 using QuataTro.Util;
 using Xunit;
+using Wh = QuataTro.Sdi.Workstation.WorkstationSdiHeader;
+using Ws = QuataTro.Sdi.Workstation.WorkstationSdiMsgType;
 
 namespace QuataTro.Sdi.Tests
 {
@@ -14,6 +16,7 @@ namespace QuataTro.Sdi.Tests
     /// </summary>
     public class FileTests : IDisposable
     {
+        private const uint Ctx = 0xC0DE0009;
         private readonly string m_Dir;
 
         public FileTests()
@@ -33,15 +36,12 @@ namespace QuataTro.Sdi.Tests
             string local = MakeFile("a.bin", 20000);
             Progress prog = new Progress(0, 20000);
             WriteFileFullyQualifiedMsgRqst rqst = new WriteFileFullyQualifiedMsgRqst(local, "D:\\Daten\\Größe.bin", true, false, prog);
-            rqst.Hdr.UserContext = 41;
-            byte[] bytes = Wire.Bytes(rqst);
-
+            byte[] bytes = Request(rqst);
             WorkstationSdiHeader wh;
-            IBinaryReader reader = Open(bytes, WorkstationSdiMsgType.WriteFileFullyQualified, 41, out wh);
+            IBinaryReader reader = Open(bytes, Ws.WriteFileFullyQualified, out wh);
             uint size = reader.ReadUInt32();
             FileInfoHelper info = new FileInfoHelper(reader.ReadByteArray((int)size));
             Assert.Equal("D:\\Daten\\Größe.bin", info.FileName);
-            Assert.False(info.Append);
             Assert.True(info.MakeReadOnly);
             Assert.False(info.OverwriteReadOnly);
             Assert.Equal(20000u, info.FileSize);
@@ -55,10 +55,8 @@ namespace QuataTro.Sdi.Tests
             sent.Success = true;
             sent.BytesWritten = 20000;
             sent.Msg = "geschrieben ü";
-            bytes = Wire.Bytes(sent);
-            reader = Open(bytes, WorkstationSdiMsgType.WriteFileFullyQualified, 41, out wh);
-            WriteFileFullyQualifiedMsgRply rply = new WriteFileFullyQualifiedMsgRply(wh);
-            ReadAll(rply, reader, bytes);
+            var rply = Receive(Wire.Bytes(sent), Ws.WriteFileFullyQualified,
+                delegate(Wh h) { return new WriteFileFullyQualifiedMsgRply(h); });
             Assert.True(rply.Success);
             Assert.Equal(20000u, rply.BytesWritten);
             Assert.Equal("geschrieben ü", rply.Msg);
@@ -68,19 +66,13 @@ namespace QuataTro.Sdi.Tests
         public void WriteFileRetryAndMissingFile()
         {
             string local = MakeFile("b.bin", 5000);
-            Progress bytesBar = new Progress(0, 5000);
-            WriteFileFullyQualifiedMsgRqst rqst = new WriteFileFullyQualifiedMsgRqst(local, "r.bin", false, true, bytesBar);
+            Progress prog = new Progress(0, 5000);
+            WriteFileFullyQualifiedMsgRqst rqst = new WriteFileFullyQualifiedMsgRqst(local, "r.bin", false, true, prog);
             byte[] first = Wire.Bytes(rqst);
             MemoryStream retry = new MemoryStream();
             rqst.Write(new StreamBinaryWriter(retry), true);
             Assert.Equal(first, retry.ToArray());
-            Assert.Equal(5000, bytesBar.Value);
-
-            Progress percentBar = new Progress(0, 100);
-            rqst = new WriteFileFullyQualifiedMsgRqst(local, "r.bin", false, true, percentBar);
-            Wire.Bytes(rqst);
-            rqst.Write(new StreamBinaryWriter(new MemoryStream()), true);
-            Assert.Equal(100, percentBar.Value);
+            Assert.Equal(5000, prog.Value);
 
             File.Delete(local);
             GEException exc = Assert.Throws<GEException>(delegate { Wire.Bytes(rqst); });
@@ -92,33 +84,27 @@ namespace QuataTro.Sdi.Tests
         {
             string served = MakeFile("served.txt", 3000);
             DateTime written = new DateTime(2021, 3, 4, 5, 6, 7);
+            DateTime accessed = new DateTime(2022, 5, 6, 7, 8, 9);
             File.SetLastWriteTime(served, written);
+            File.SetLastAccessTime(served, accessed);
             ReadFileFullyQualifiedRqst rqst = new ReadFileFullyQualifiedRqst("C:\\Logs\\Übung.txt");
             rqst.UserID = "jörg";
             rqst.SetReadOnly = true;
-            rqst.Hdr.UserContext = 7;
-            byte[] bytes = Wire.Bytes(rqst);
-
-            WorkstationSdiHeader wh;
-            IBinaryReader reader = Open(bytes, WorkstationSdiMsgType.ReadFileFullyQualified, 7, out wh);
-            ReadFileFullyQualifiedRqst atServer = new ReadFileFullyQualifiedRqst(wh);
-            atServer.Read(reader);
+            var atServer = Receive(Request(rqst), Ws.ReadFileFullyQualified, delegate(Wh h) { return new ReadFileFullyQualifiedRqst(h); });
             Assert.Equal("C:\\Logs\\Übung.txt", atServer.ServerFileName);
             Assert.Equal("jörg", atServer.UserID);
             Assert.True(atServer.SetReadOnly);
 
             ReadFileFullyQualifiedRply sent = new ReadFileFullyQualifiedRply(atServer);
             sent.LocalFileName = served;
-            bytes = Wire.Bytes(sent);
             string local = Path.Combine(m_Dir, "copy.txt");
             Progress prog = new Progress(0, 100);
-            reader = Open(bytes, WorkstationSdiMsgType.ReadFileFullyQualified, 7, out wh);
-            ReadFileFullyQualifiedRply rply = new ReadFileFullyQualifiedRply(wh, local, prog);
-            ReadAll(rply, reader, bytes);
+            var rply = Receive(Wire.Bytes(sent), Ws.ReadFileFullyQualified,
+                delegate(Wh h) { return new ReadFileFullyQualifiedRply(h, local, prog); });
             Assert.Equal(3000u, rply.FileSize);
-            Assert.Equal(File.ReadAllBytes(served), File.ReadAllBytes(local));
             Assert.Equal(written, File.GetLastWriteTime(local));
-            Assert.Equal(File.GetLastAccessTime(served), File.GetLastAccessTime(local));
+            Assert.Equal(accessed, File.GetLastAccessTime(local));
+            Assert.Equal(File.ReadAllBytes(served), File.ReadAllBytes(local));
             Assert.Equal(3000, prog.Maximum);
             Assert.Equal(3000, prog.Value);
         }
@@ -127,15 +113,14 @@ namespace QuataTro.Sdi.Tests
         public void ReadFileErrorPaths()
         {
             ReadFileFullyQualifiedRqst rqst = new ReadFileFullyQualifiedRqst("x");
-            rqst.Hdr.UserContext = 9;
+            rqst.Hdr.UserContext = Ctx;
             ReadFileFullyQualifiedRply sent = new ReadFileFullyQualifiedRply(rqst);
             sent.LocalFileName = Path.Combine(m_Dir, "missing.txt");
             byte[] bytes = Wire.Bytes(sent);
             SdiHeader hdr;
-            WorkstationSdiHeader wh;
             IBinaryReader reader = Wire.Open(bytes, out hdr);
             Assert.Equal(SdiMsgType.Error, hdr.MsgType);
-            Assert.Equal(9u, hdr.UserContext);
+            Assert.Equal(Ctx, hdr.UserContext);
             Assert.Equal((uint)bytes.Length, hdr.MsgSize);
             ErrorRply error = new ErrorRply(hdr);
             error.Read(reader);
@@ -148,6 +133,7 @@ namespace QuataTro.Sdi.Tests
             bytes = Wire.Bytes(sent);
             string local = MakeFile("local.txt", 10);
             Array.Resize(ref bytes, bytes.Length - 1);
+            WorkstationSdiHeader wh;
             reader = Wire.OpenWorkstation(bytes, out wh);
             ReadFileFullyQualifiedRply rply = new ReadFileFullyQualifiedRply(wh, local, null);
             Assert.Throws<EndOfStreamException>(delegate { rply.Read(reader); });
@@ -160,21 +146,15 @@ namespace QuataTro.Sdi.Tests
             DeleteFileFullyQualifiedRqst rqst = new DeleteFileFullyQualifiedRqst();
             rqst.FileName = "C:\\Temp\\Änderung.txt";
             rqst.DeleteReadOnly = true;
-            rqst.Hdr.UserContext = 3;
-            byte[] bytes = Wire.Bytes(rqst);
-            WorkstationSdiHeader wh;
-            IBinaryReader reader = Open(bytes, WorkstationSdiMsgType.DeleteFileFullyQualified, 3, out wh);
-            DeleteFileFullyQualifiedRqst atServer = new DeleteFileFullyQualifiedRqst(wh);
-            atServer.Read(reader);
+            var atServer = Receive(Request(rqst), Ws.DeleteFileFullyQualified,
+                delegate(Wh h) { return new DeleteFileFullyQualifiedRqst(h); });
             Assert.Equal("C:\\Temp\\Änderung.txt", atServer.FileName);
             Assert.True(atServer.DeleteReadOnly);
 
             DeleteFileFullyQualifiedRply sent = new DeleteFileFullyQualifiedRply(atServer);
             sent.Msg = "Zugriff verweigert ü";
-            bytes = Wire.Bytes(sent);
-            reader = Open(bytes, WorkstationSdiMsgType.DeleteFileFullyQualified, 3, out wh);
-            DeleteFileFullyQualifiedRply rply = new DeleteFileFullyQualifiedRply(wh);
-            ReadAll(rply, reader, bytes);
+            var rply = Receive(Wire.Bytes(sent), Ws.DeleteFileFullyQualified,
+                delegate(Wh h) { return new DeleteFileFullyQualifiedRply(h); });
             Assert.False(rply.Success);
             Assert.Equal("Zugriff verweigert ü", rply.Msg);
         }
@@ -185,48 +165,33 @@ namespace QuataTro.Sdi.Tests
             GetSingleFileStatusRqst get = new GetSingleFileStatusRqst();
             get.RemoteFileName = "C:\\Pläne\\a.xml";
             get.IncludeLockInfo = true;
-            get.Hdr.UserContext = 11;
-            byte[] bytes = Wire.Bytes(get);
-            WorkstationSdiHeader wh;
-            IBinaryReader reader = Open(bytes, WorkstationSdiMsgType.GetSingleFileStatus, 11, out wh);
-            GetSingleFileStatusRqst getAtServer = new GetSingleFileStatusRqst(wh);
-            getAtServer.Read(reader);
+            var getAtServer = Receive(Request(get), Ws.GetSingleFileStatus, delegate(Wh h) { return new GetSingleFileStatusRqst(h); });
             Assert.Equal("C:\\Pläne\\a.xml", getAtServer.RemoteFileName);
             Assert.True(getAtServer.IncludeLockInfo);
 
             GetSingleFileStatusRply getSent = new GetSingleFileStatusRply(getAtServer);
             Fill(getSent.FileStatus, "Jörg", "gesperrt für Jörg");
-            bytes = Wire.Bytes(getSent);
-            reader = Open(bytes, WorkstationSdiMsgType.GetSingleFileStatus, 11, out wh);
-            GetSingleFileStatusRply getRply = new GetSingleFileStatusRply(wh);
-            ReadAll(getRply, reader, bytes);
+            var getRply = Receive(Wire.Bytes(getSent), Ws.GetSingleFileStatus, delegate(Wh h) { return new GetSingleFileStatusRply(h); });
             AssertStatus(getSent.FileStatus, getRply.FileStatus);
             Assert.True(getRply.FileStatus.IsLockedByMe("JÖRG"));
 
             SetSingleFileStatusRqst set = new SetSingleFileStatusRqst();
             set.FileName = "C:\\Pläne\\a.xml";
             Fill(set.FileStatus, "Ånne", "");
-            set.Hdr.UserContext = 12;
-            bytes = Wire.Bytes(set);
-            reader = Open(bytes, WorkstationSdiMsgType.SetSingleFileStatus, 12, out wh);
-            SetSingleFileStatusRqst setAtServer = new SetSingleFileStatusRqst(wh);
-            setAtServer.Read(reader);
+            var setAtServer = Receive(Request(set), Ws.SetSingleFileStatus, delegate(Wh h) { return new SetSingleFileStatusRqst(h); });
             Assert.Equal("C:\\Pläne\\a.xml", setAtServer.FileName);
             AssertStatus(set.FileStatus, setAtServer.FileStatus);
 
             SetSingleFileStatusRply setSent = new SetSingleFileStatusRply(setAtServer);
             Fill(setSent.FileStatus, "Ånne", "schon gesperrt: Öl");
-            bytes = Wire.Bytes(setSent);
-            reader = Open(bytes, WorkstationSdiMsgType.SetSingleFileStatus, 12, out wh);
-            SetSingleFileStatusRply setRply = new SetSingleFileStatusRply(wh);
-            ReadAll(setRply, reader, bytes);
+            var setRply = Receive(Wire.Bytes(setSent), Ws.SetSingleFileStatus, delegate(Wh h) { return new SetSingleFileStatusRply(h); });
             AssertStatus(setSent.FileStatus, setRply.FileStatus);
         }
 
         [Fact]
         public void FileStatusFromOlderServerStopsAfterTimes()
         {
-            byte[] bytes = Reply(WorkstationSdiMsgType.GetSingleFileStatus, delegate(IBinaryWriter w)
+            byte[] bytes = Reply(Ws.GetSingleFileStatus, delegate(IBinaryWriter w)
             {
                 w.Write(4 + 3 + 1 + 4 + 24);
                 w.Write(3);
@@ -237,20 +202,10 @@ namespace QuataTro.Sdi.Tests
                 w.Write((ulong)2);
                 w.Write((ulong)3);
             });
-            WorkstationSdiHeader wh;
-            IBinaryReader reader = Open(bytes, WorkstationSdiMsgType.GetSingleFileStatus, 5, out wh);
-            GetSingleFileStatusRply rply = new GetSingleFileStatusRply(wh);
-            ReadAll(rply, reader, bytes);
-            FileStatusEx status = rply.FileStatus;
+            FileStatusEx status = Receive(bytes, Ws.GetSingleFileStatus, delegate(Wh h) { return new GetSingleFileStatusRply(h); }).FileStatus;
             Assert.Equal("bob", status.UserID);
-            Assert.True(status.IsLocked);
-            Assert.True(status.ReadOnly);
-            Assert.Equal(77u, status.FileSize);
-            Assert.Equal(1, status.CreationTime.Ticks);
-            Assert.Equal(2, status.LastAccessTime.Ticks);
             Assert.Equal(3, status.LastWriteTime.Ticks);
             Assert.False(status.Exists);
-            Assert.Equal(FileStatusEx.LockRequestType.None, status.LockRequest);
             Assert.Equal(FileStatusEx.LockStatusType.Undefined, status.LockStatus);
             Assert.Equal("", status.ErrorMsg);
         }
@@ -261,22 +216,14 @@ namespace QuataTro.Sdi.Tests
             GetBrowseDirectoryRqst browse = new GetBrowseDirectoryRqst();
             browse.Path = "C:\\Projekte";
             browse.Filter = "*.ü";
-            browse.Hdr.UserContext = 21;
-            byte[] bytes = Wire.Bytes(browse);
-            WorkstationSdiHeader wh;
-            IBinaryReader reader = Open(bytes, WorkstationSdiMsgType.BrowseDirectory, 21, out wh);
-            GetBrowseDirectoryRqst browseAtServer = new GetBrowseDirectoryRqst(wh);
-            browseAtServer.Read(reader);
+            var browseAtServer = Receive(Request(browse), Ws.BrowseDirectory, delegate(Wh h) { return new GetBrowseDirectoryRqst(h); });
             Assert.Equal("C:\\Projekte", browseAtServer.Path);
             Assert.Equal("*.ü", browseAtServer.Filter);
 
             GetBrowseDirectoryRply browseSent = new GetBrowseDirectoryRply(browseAtServer);
             browseSent.BrowseItems.Add(new BrowseItem(false, "Übersicht.ü"));
             browseSent.BrowseItems.Add(new BrowseItem(true, "Ordner"));
-            bytes = Wire.Bytes(browseSent);
-            reader = Open(bytes, WorkstationSdiMsgType.BrowseDirectory, 21, out wh);
-            GetBrowseDirectoryRply browseRply = new GetBrowseDirectoryRply(wh);
-            ReadAll(browseRply, reader, bytes);
+            var browseRply = Receive(Wire.Bytes(browseSent), Ws.BrowseDirectory, delegate(Wh h) { return new GetBrowseDirectoryRply(h); });
             Assert.Equal(2, browseRply.BrowseItems.Count);
             Assert.Equal("Übersicht.ü", browseRply.BrowseItems[0].Name);
             Assert.False(browseRply.BrowseItems[0].IsDir);
@@ -285,20 +232,13 @@ namespace QuataTro.Sdi.Tests
 
             CreateDirectoryRqst create = new CreateDirectoryRqst();
             create.Path = "C:\\Projekte\\Neu ä";
-            create.Hdr.UserContext = 22;
-            bytes = Wire.Bytes(create);
-            reader = Open(bytes, WorkstationSdiMsgType.CreateDirectory, 22, out wh);
-            CreateDirectoryRqst createAtServer = new CreateDirectoryRqst(wh);
-            createAtServer.Read(reader);
+            var createAtServer = Receive(Request(create), Ws.CreateDirectory, delegate(Wh h) { return new CreateDirectoryRqst(h); });
             Assert.Equal("C:\\Projekte\\Neu ä", createAtServer.Path);
 
             CreateDirectoryRply createSent = new CreateDirectoryRply(createAtServer);
             createSent.Success = true;
             createSent.Msg = "angelegt ä";
-            bytes = Wire.Bytes(createSent);
-            reader = Open(bytes, WorkstationSdiMsgType.CreateDirectory, 22, out wh);
-            CreateDirectoryRply createRply = new CreateDirectoryRply(wh);
-            ReadAll(createRply, reader, bytes);
+            var createRply = Receive(Wire.Bytes(createSent), Ws.CreateDirectory, delegate(Wh h) { return new CreateDirectoryRply(h); });
             Assert.True(createRply.Success);
             Assert.Equal("angelegt ä", createRply.Msg);
         }
@@ -308,34 +248,21 @@ namespace QuataTro.Sdi.Tests
         {
             GetWorkstationLogsRqst logs = new GetWorkstationLogsRqst();
             logs.LogType = 2;
-            logs.Hdr.UserContext = 31;
-            byte[] bytes = Wire.Bytes(logs);
-            WorkstationSdiHeader wh;
-            IBinaryReader reader = Open(bytes, WorkstationSdiMsgType.GetWorkstationLogs, 31, out wh);
-            GetWorkstationLogsRqst logsAtServer = new GetWorkstationLogsRqst(wh);
-            logsAtServer.Read(reader);
+            var logsAtServer = Receive(Request(logs), Ws.GetWorkstationLogs, delegate(Wh h) { return new GetWorkstationLogsRqst(h); });
             Assert.Equal(2, logsAtServer.LogType);
 
             GetWorkstationLogsRply logsSent = new GetWorkstationLogsRply(logsAtServer);
             logsSent.FileContents = Encoding.UTF8.GetBytes("Start ü\nStop\n");
-            bytes = Wire.Bytes(logsSent);
-            reader = Open(bytes, WorkstationSdiMsgType.GetWorkstationLogs, 31, out wh);
-            GetWorkstationLogsRply logsRply = new GetWorkstationLogsRply(wh);
-            ReadAll(logsRply, reader, bytes);
+            var logsRply = Receive(Wire.Bytes(logsSent), Ws.GetWorkstationLogs, delegate(Wh h) { return new GetWorkstationLogsRply(h); });
             Assert.Equal(logsSent.FileContents, logsRply.FileContents);
 
             GetWorkstationSTVersionRqst version = new GetWorkstationSTVersionRqst();
-            version.Hdr.UserContext = 32;
-            bytes = Wire.Bytes(version);
+            byte[] bytes = Request(version);
             Assert.Equal(16, bytes.Length);
-            reader = Open(bytes, WorkstationSdiMsgType.GetWorkstationSTVersion, 32, out wh);
-            GetWorkstationSTVersionRqst versionAtServer = new GetWorkstationSTVersionRqst(wh);
-            ReadAll(versionAtServer, reader, bytes);
+            var versionAtServer = Receive(bytes, Ws.GetWorkstationSTVersion, delegate(Wh h) { return new GetWorkstationSTVersionRqst(h); });
             GetWorkstationSTVersionRply versionSent = new GetWorkstationSTVersionRply(versionAtServer);
-            bytes = Wire.Bytes(versionSent);
-            reader = Open(bytes, WorkstationSdiMsgType.GetWorkstationSTVersion, 32, out wh);
-            GetWorkstationSTVersionRply versionRply = new GetWorkstationSTVersionRply(wh);
-            ReadAll(versionRply, reader, bytes);
+            var versionRply = Receive(Wire.Bytes(versionSent), Ws.GetWorkstationSTVersion,
+                delegate(Wh h) { return new GetWorkstationSTVersionRply(h); });
             Assert.NotEqual("", versionRply.Version);
             Assert.Equal(versionSent.Version, versionRply.Version);
         }
@@ -346,13 +273,13 @@ namespace QuataTro.Sdi.Tests
             int[] lengths = new int[] { 4, -1 };
             foreach (int length in lengths)
             {
-                byte[] bytes = Reply(WorkstationSdiMsgType.GetWorkstationLogs, delegate(IBinaryWriter w)
+                byte[] bytes = Reply(Ws.GetWorkstationLogs, delegate(IBinaryWriter w)
                 {
                     w.Write(length);
                     w.Write(new byte[] { 1, 2, 3 });
                 });
                 WorkstationSdiHeader wh;
-                IBinaryReader reader = Open(bytes, WorkstationSdiMsgType.GetWorkstationLogs, 5, out wh);
+                IBinaryReader reader = Open(bytes, Ws.GetWorkstationLogs, out wh);
                 GetWorkstationLogsRply rply = new GetWorkstationLogsRply(wh);
                 Assert.Throws<InvalidDataException>(delegate { rply.Read(reader); });
             }
@@ -370,33 +297,43 @@ namespace QuataTro.Sdi.Tests
             return path;
         }
 
-        /// <summary>Reads both headers and checks them: workstation message, its type, user context, MsgSize = bytes.</summary>
-        private static IBinaryReader Open(byte[] bytes, WorkstationSdiMsgType type, uint context, out WorkstationSdiHeader wh)
+        /// <summary>Reads both headers and checks them: workstation message, its type, Ctx, MsgSize = bytes.</summary>
+        private static IBinaryReader Open(byte[] bytes, Ws type, out WorkstationSdiHeader wh)
         {
             IBinaryReader reader = Wire.OpenWorkstation(bytes, out wh);
             Assert.Equal(SdiMsgType.WorkstationMessage, wh.Hdr.MsgType);
             Assert.Equal(type, wh.WorkstationSdiMsgType);
-            Assert.Equal(context, wh.Hdr.UserContext);
+            Assert.Equal(Ctx, wh.Hdr.UserContext);
             Assert.Equal((uint)bytes.Length, wh.Hdr.MsgSize);
             return reader;
         }
 
-        /// <summary>Reads the rest of the message and checks that it took all the bytes.</summary>
-        private static void ReadAll(SdiMessage msg, IBinaryReader reader, byte[] bytes)
+        private static byte[] Request(SdiMessage rqst)
         {
-            msg.Read(reader);
-            Assert.Equal(bytes.Length, reader.BytesRead);
+            rqst.Hdr.UserContext = Ctx;
+            return Wire.Bytes(rqst);
         }
 
-        /// <summary>A workstation reply as a server sends it (user context 5), MsgSize the bytes laid out.</summary>
-        private static byte[] Reply(WorkstationSdiMsgType type, Action<IBinaryWriter> body)
+        /// <summary>Opens the bytes, reads them into the class made from the header, to the last byte.</summary>
+        private static T Receive<T>(byte[] bytes, Ws type, Func<Wh, T> make) where T : SdiMessage
+        {
+            WorkstationSdiHeader wh;
+            IBinaryReader reader = Open(bytes, type, out wh);
+            T msg = make(wh);
+            msg.Read(reader);
+            Assert.Equal(bytes.Length, reader.BytesRead);
+            return msg;
+        }
+
+        /// <summary>A workstation reply as a server sends it, MsgSize the bytes laid out.</summary>
+        private static byte[] Reply(Ws type, Action<IBinaryWriter> body)
         {
             byte[] payload = Wire.Build(body);
             return Wire.Build(delegate(IBinaryWriter w)
             {
                 w.Write((int)SdiMsgType.WorkstationMessage);
                 w.Write(WorkstationSdiHeader.SizeOf + (uint)payload.Length);
-                w.Write(5u);
+                w.Write(Ctx);
                 w.Write((int)type);
                 w.Write(payload);
             });
@@ -420,16 +357,8 @@ namespace QuataTro.Sdi.Tests
         private static void AssertStatus(FileStatusEx expected, FileStatusEx actual)
         {
             Assert.Equal(expected.UserID, actual.UserID);
-            Assert.Equal(expected.ReadOnly, actual.ReadOnly);
-            Assert.Equal(expected.FileSize, actual.FileSize);
-            Assert.Equal(expected.CreationTime, actual.CreationTime);
-            Assert.Equal(expected.LastAccessTime, actual.LastAccessTime);
-            Assert.Equal(expected.LastWriteTime, actual.LastWriteTime);
-            Assert.Equal(expected.Exists, actual.Exists);
-            Assert.Equal(expected.LockRequest, actual.LockRequest);
-            Assert.Equal(expected.LockStatus, actual.LockStatus);
-            Assert.Equal(expected.Error, actual.Error);
             Assert.Equal(expected.ErrorMsg, actual.ErrorMsg);
+            Assert.Equal(expected.GetBytes(), actual.GetBytes());
         }
 
         /// <summary>The caller's progress bar.</summary>

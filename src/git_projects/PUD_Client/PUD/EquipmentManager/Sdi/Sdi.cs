@@ -208,7 +208,7 @@ namespace QuataTro.Sdi.Workstation
 			byte[]		bdata;
 			int			idx = 0;
 	
-			bdata = BitConverter.GetBytes(m_UserID.Length);
+			bdata = BitConverter.GetBytes(System.Text.Encoding.UTF8.GetByteCount(m_UserID));
 			bdata.CopyTo(bytes, idx);
 			idx += bdata.Length;
 			
@@ -246,7 +246,7 @@ namespace QuataTro.Sdi.Workstation
 			bdata = BitConverter.GetBytes(m_Error);
 			bdata.CopyTo(bytes, idx);
 			idx += bdata.Length;
-			bdata = BitConverter.GetBytes(m_Errormsg.Length);
+			bdata = BitConverter.GetBytes(System.Text.Encoding.UTF8.GetByteCount(m_Errormsg));
 			bdata.CopyTo(bytes, idx);
 			idx += bdata.Length;
 			
@@ -841,7 +841,7 @@ namespace QuataTro.Sdi.Workstation
 			byte[]		bytes = new Byte[Sizeof()];
 			int			idx = 0;
 	
-			bdata = BitConverter.GetBytes(m_Name.Length);
+			bdata = BitConverter.GetBytes(System.Text.Encoding.UTF8.GetByteCount(m_Name));
 			bdata.CopyTo(bytes, idx);
 			idx += bdata.Length;
 
