@@ -44,13 +44,13 @@ namespace QuataTro.Sdi
                 if (!isRetry)
                 {
                     Hdr.MsgSize += 4;
-                }
 
                 Hdr.MsgSize += 8; /* Message Data Members */ 
 
                 for (int i = 0; i < m_HostNames.Count; i++)
                 {
                     Hdr.MsgSize += (uint)Encoding.UTF8.GetByteCount(m_HostNames[i].ToString()) + LpStrLen;
+                }
                 }
 
                 Hdr.Write(writer, isRetry);

@@ -46,7 +46,6 @@ namespace QuataTro.Sdi
                 if (!isRetry)
                 {
                     Hdr.MsgSize += 4;
-                }
 
                 Hdr.MsgSize += 4; //bool for downloading common files
                 Hdr.MsgSize += 8; //count of hosts
@@ -59,6 +58,7 @@ namespace QuataTro.Sdi
                 for (int i = 0; i < m_HostNameCfgAndParam.Count; i++)
                 {
                     Hdr.MsgSize += (uint)Encoding.UTF8.GetByteCount(m_HostNameCfgAndParam[i]) + LpStrLen;
+                }
                 }
 
                 Hdr.Write(writer, isRetry);
