@@ -40,7 +40,7 @@ namespace QuataTro.Sdi.Workstation
 			{
 				m_WorkstationIntercomMessage = "";
 			}
-			Hdr.MsgSize += (uint) (System.Text.Encoding.UTF8.GetByteCount(m_WorkstationIntercomMessage) + (uint) SdiMessage.LpStrLen );
+			Hdr.MsgSize += (uint) (System.Text.Encoding.UTF8.GetByteCount(m_WorkstationIntercomMessage) + 4 );
 	
 			this.WriteFullHeader( writer, isRetry );
 			writer.Write( System.Text.Encoding.UTF8.GetByteCount(m_WorkstationIntercomMessage) );
