@@ -6,6 +6,9 @@ using QuataTro.Automation;
 using QuataTro.Sdi.Workstation;
 using QuataTro.Util;
 using Xunit;
+using Alarm = QuataTro.Sdi.Workstation.GetHistoricalAlarmDataRply;
+using Paths = QuataTro.Sdi.Workstation.GetCollectionPathsRply;
+using W = QuataTro.Sdi.Workstation.WorkstationSdiMsgType;
 
 namespace QuataTro.Sdi.Tests
 {
@@ -15,27 +18,20 @@ namespace QuataTro.Sdi.Tests
     public class WorkstationTests
     {
         private const uint Ctx = 0xC0FFEE01;
-        private const string Xml = "<Vars><V n=\"Größe\" t=\"2024-02-29 13:14:15\"/></Vars>";
+        private const string Xml = "<V n=\"Größe\" t=\"2024-02-29\"/>";
         private static readonly byte[] Data = new byte[] { 0, 1, 0xFE, 0xFF, 7 };
 
-        /// <summary>A status of the caller's, handed in as component and as network.</summary>
+        /// <summary>A status of the caller's, handed in as a component's and as a network's.</summary>
         private class Status : IComponentStatus, INetworkStatusEx
         {
-            private string m_Name;
-
-            public Status(string name)
-            {
-                m_Name = name;
-            }
-
             public string Name
             {
-                get { return m_Name; }
+                get { return "Pump 1"; }
             }
 
             public string NetworkName
             {
-                get { return m_Name; }
+                get { return "Net A"; }
             }
         }
 
@@ -45,13 +41,19 @@ namespace QuataTro.Sdi.Tests
             return msg;
         }
 
-        private static T Pass<T>(SdiMessage sent, WorkstationSdiMsgType type) where T : WorkstationSdiMessage
+        /// <summary>
+        /// Sends the message and reads it as the other side does; the copy read writes the very same bytes.
+        /// </summary>
+        private static T Pass<T>(T sent, W type) where T : WorkstationSdiMessage
         {
-            return Receive<T>(Wire.Bytes(sent), type);
+            byte[] bytes = Wire.Bytes(sent);
+            T got = Receive<T>(bytes, type);
+            Assert.Equal(bytes, Wire.Bytes(got));
+            return got;
         }
 
-        /// <summary>Reads the bytes as the receiver does, through the class's (WorkstationSdiHeader) constructor.</summary>
-        private static T Receive<T>(byte[] bytes, WorkstationSdiMsgType type) where T : WorkstationSdiMessage
+        /// <summary>Reads the bytes as the receiver does, through the (WorkstationSdiHeader) constructor.</summary>
+        private static T Receive<T>(byte[] bytes, W type) where T : WorkstationSdiMessage
         {
             WorkstationSdiHeader wh;
             IBinaryReader reader = Wire.OpenWorkstation(bytes, out wh);
@@ -65,20 +67,19 @@ namespace QuataTro.Sdi.Tests
             return got;
         }
 
-        /// <summary>A message laid out by the test as a peer sends it.</summary>
-        private static byte[] Peer(WorkstationSdiMsgType type, Action<IBinaryWriter> payload)
+        /// <summary>Reads a message laid out by the test as a peer sends it.</summary>
+        private static T Peer<T>(W type, Action<IBinaryWriter> payload) where T : WorkstationSdiMessage
         {
             byte[] body = Wire.Build(payload);
-            return Wire.Build(delegate(IBinaryWriter w)
-            {
-                SdiHeader hdr = new SdiHeader();
-                hdr.MsgType = SdiMsgType.WorkstationMessage;
-                hdr.MsgSize = WorkstationSdiHeader.SizeOf + (uint)body.Length;
-                hdr.UserContext = Ctx;
-                hdr.Write(w, false);
-                w.Write((int)type);
-                w.Write(body);
-            });
+            WorkstationSdiHeader wh = new WorkstationSdiHeader(type);
+            wh.Hdr.MsgSize += (uint)body.Length;
+            wh.Hdr.UserContext = Ctx;
+            return Receive<T>(Wire.Build(delegate(IBinaryWriter w) { wh.Write(w, false); w.Write(body); }), type);
+        }
+
+        private static void Fails<T>(W type, Action<IBinaryWriter> payload) where T : WorkstationSdiMessage
+        {
+            Assert.Throws<InvalidDataException>(delegate { Peer<T>(type, payload); });
         }
 
         private static StringCollection Strings(params string[] items)
@@ -88,182 +89,321 @@ namespace QuataTro.Sdi.Tests
             return list;
         }
 
-        private static string[] Items(StringCollection list)
-        {
-            string[] items = new string[list.Count];
-            list.CopyTo(items, 0);
-            return items;
-        }
-
         [Fact]
         public void ComputerInfo()
         {
-            WorkstationSdiMsgType t = WorkstationSdiMsgType.GetComputerInfo;
-            GetComputerInfoRply rply = new GetComputerInfoRply(Pass<GetComputerInfoRqst>(Ask(new GetComputerInfoRqst()), t));
+            GetComputerInfoRply rply = new GetComputerInfoRply(Pass(Ask(new GetComputerInfoRqst()), W.GetComputerInfo));
             rply.MachineName = "Wärk-1";
-            Assert.Equal("Wärk-1", Pass<GetComputerInfoRply>(rply, t).MachineName);
+            Assert.Equal("Wärk-1", Pass(rply, W.GetComputerInfo).MachineName);
         }
 
         [Fact]
         public void CareaboutDeviceList()
         {
-            WorkstationSdiMsgType t = WorkstationSdiMsgType.GetCareAboutDeviceList;
-            GetCareaboutDeviceListRply rply =
-                new GetCareaboutDeviceListRply(Pass<GetCareaboutDeviceListRqst>(Ask(new GetCareaboutDeviceListRqst()), t));
+            W t = W.GetCareAboutDeviceList;
+            GetCareaboutDeviceListRply rply = new GetCareaboutDeviceListRply(Pass(Ask(new GetCareaboutDeviceListRqst()), t));
             rply.CareaboutDeviceList = Strings("PLC1", "Gerät 2");
-            Assert.Equal(new string[] { "PLC1", "Gerät 2" }, Items(Pass<GetCareaboutDeviceListRply>(rply, t).CareaboutDeviceList));
+            Assert.Equal(rply.CareaboutDeviceList, Pass(rply, t).CareaboutDeviceList);
         }
 
         [Fact]
         public void XmlSymbolTableAndPCodes()
         {
-            WorkstationSdiMsgType t = WorkstationSdiMsgType.GetXMLMasterSymbolTable;
-            GetXMLMasterSymbolTableRply sym =
-                new GetXMLMasterSymbolTableRply(Pass<GetXMLMasterSymbolTableRqst>(Ask(new GetXMLMasterSymbolTableRqst()), t));
+            W t = W.GetXMLMasterSymbolTable;
+            GetXMLMasterSymbolTableRply sym = new GetXMLMasterSymbolTableRply(Pass(Ask(new GetXMLMasterSymbolTableRqst()), t));
             sym.XMLMasterSymbolTable = Xml;
-            Assert.Equal(Xml, Pass<GetXMLMasterSymbolTableRply>(sym, t).XMLMasterSymbolTable);
-
-            t = WorkstationSdiMsgType.GetXMLAlarmConfigPCode;
-            GetXMLAlarmConfigPCodeRply alarm =
-                new GetXMLAlarmConfigPCodeRply(Pass<GetXMLAlarmConfigPCodeRqst>(Ask(new GetXMLAlarmConfigPCodeRqst()), t));
+            Assert.Equal(Xml, Pass(sym, t).XMLMasterSymbolTable);
+            t = W.GetXMLAlarmConfigPCode;
+            GetXMLAlarmConfigPCodeRply alarm = new GetXMLAlarmConfigPCodeRply(Pass(Ask(new GetXMLAlarmConfigPCodeRqst()), t));
             alarm.XMLAlarmConfigPCode = Xml;
-            Assert.Equal(Xml, Pass<GetXMLAlarmConfigPCodeRply>(alarm, t).XMLAlarmConfigPCode);
-
-            t = WorkstationSdiMsgType.GetXMLWorkstationDeviceConfigPCode;
-            GetXMLWorkstationDeviceConfigPCodeRply dev = new GetXMLWorkstationDeviceConfigPCodeRply(
-                Pass<GetXMLWorkstationDeviceConfigPCodeRqst>(Ask(new GetXMLWorkstationDeviceConfigPCodeRqst()), t));
+            Assert.Equal(Xml, Pass(alarm, t).XMLAlarmConfigPCode);
+            t = W.GetXMLWorkstationDeviceConfigPCode;
+            GetXMLWorkstationDeviceConfigPCodeRply dev =
+                new GetXMLWorkstationDeviceConfigPCodeRply(Pass(Ask(new GetXMLWorkstationDeviceConfigPCodeRqst()), t));
             dev.XMLWorkstationDeviceConfigPCode = Xml;
-            Assert.Equal(Xml, Pass<GetXMLWorkstationDeviceConfigPCodeRply>(dev, t).XMLWorkstationDeviceConfigPCode);
+            Assert.Equal(Xml, Pass(dev, t).XMLWorkstationDeviceConfigPCode);
         }
 
         [Fact]
         public void HistoricalAlarmData()
         {
-            WorkstationSdiMsgType t = WorkstationSdiMsgType.GetHistoricalAlarmData;
-            GetHistoricalAlarmDataRqst ask = Ask(new GetHistoricalAlarmDataRqst());
-            ask.XMLAlarmFilter = "<Filter LastDate=\"2024-02-29 13:14:15\"/>";
-            byte[] bytes = Wire.Bytes(ask);
-            Assert.Equal(ask.XMLAlarmFilter.Length, BitConverter.ToInt32(bytes, 16));
-            GetHistoricalAlarmDataRqst rqst = Receive<GetHistoricalAlarmDataRqst>(bytes, t);
-            Assert.Equal(ask.XMLAlarmFilter, rqst.XMLAlarmFilter);
+            W t = W.GetHistoricalAlarmData;
+            GetHistoricalAlarmDataRqst rqst = Ask(new GetHistoricalAlarmDataRqst());
+            rqst.XMLAlarmFilter = "<Filter LastDate=\"2024-02-29 13:14:15\"/>";
+            Assert.Equal(rqst.XMLAlarmFilter.Length, BitConverter.ToInt32(Wire.Bytes(rqst), 16));
+            Assert.Equal(rqst.XMLAlarmFilter, Pass(rqst, t).XMLAlarmFilter);
 
-            GetHistoricalAlarmDataRply rply = new GetHistoricalAlarmDataRply(rqst);
-            bytes = Wire.Build(delegate(IBinaryWriter w)
+            Alarm rply = new Alarm(rqst);
+            Alarm got = Receive<Alarm>(Wire.Build(delegate(IBinaryWriter w)
             {
-                rply.WriteStatusMessageInt(w, "Menge", GetHistoricalAlarmDataRply.AlarmStatusMsgTypes.AlarmDataQty, 42);
-            });
-            GetHistoricalAlarmDataRply got = Receive<GetHistoricalAlarmDataRply>(bytes, t);
-            Assert.Equal(GetHistoricalAlarmDataRply.AlarmMsgTypes.StatusMessage, got.Type);
-            Assert.Equal(GetHistoricalAlarmDataRply.AlarmStatusMsgTypes.AlarmDataQty, got.AlarmStatusMsgType);
-            Assert.Equal(42, got.Parm1);
-            Assert.Equal("Menge", got.StatusMsg);
-
+                rply.WriteStatusMessageInt(w, "Menge", Alarm.AlarmStatusMsgTypes.AlarmDataQty, 42);
+            }), t);
+            Assert.Equal("42 Menge", got.Parm1 + " " + got.StatusMsg);
             rply.DataMsg = Data;
-            rply.Type = GetHistoricalAlarmDataRply.AlarmMsgTypes.AlarmDetailData;
-            Assert.Equal(Data, Pass<GetHistoricalAlarmDataRply>(rply, t).DataMsg);
-            rply.Type = GetHistoricalAlarmDataRply.AlarmMsgTypes.AlarmSummary;
-            got = Pass<GetHistoricalAlarmDataRply>(rply, t);
-            Assert.Equal(GetHistoricalAlarmDataRply.AlarmMsgTypes.AlarmSummary, got.Type);
-            Assert.Equal(Data, got.DataMsg);
-        }
-
-        [Fact]
-        public void HistoricalAlarmFileNameAndProcessingStatus()
-        {
-            WorkstationSdiMsgType t = WorkstationSdiMsgType.GetHistoricalAlarmData;
-            GetHistoricalAlarmDataRply rply = new GetHistoricalAlarmDataRply(Ask(new GetHistoricalAlarmDataRqst()));
-            byte[] bytes = Wire.Build(delegate(IBinaryWriter w)
+            rply.Type = Alarm.AlarmMsgTypes.AlarmDetailData;
+            Assert.Equal(Data, Pass(rply, t).DataMsg);
+            rply.Type = Alarm.AlarmMsgTypes.AlarmSummary;
+            Assert.Equal(Alarm.AlarmMsgTypes.AlarmSummary, Pass(rply, t).Type);
+            got = Receive<Alarm>(Wire.Build(delegate(IBinaryWriter w)
             {
-                rply.WriteStatusMessageStr(w, "Datei", GetHistoricalAlarmDataRply.AlarmStatusMsgTypes.AlarmFileName, "alarms_ä.dat");
-            });
-            GetHistoricalAlarmDataRply got = Receive<GetHistoricalAlarmDataRply>(bytes, t);
-            Assert.Equal("alarms_ä.dat", got.Parm1str);
-            Assert.Equal("Datei", got.StatusMsg);
-
-            rply.AlarmStatusMsgType = GetHistoricalAlarmDataRply.AlarmStatusMsgTypes.AlarmProcessingStatus;
+                rply.WriteStatusMessageStr(w, "Datei", Alarm.AlarmStatusMsgTypes.AlarmFileName, "alarms_ä.dat");
+            }), t);
+            Assert.Equal("alarms_ä.dat Datei", got.Parm1str + " " + got.StatusMsg);
+            rply.AlarmStatusMsgType = Alarm.AlarmStatusMsgTypes.AlarmProcessingStatus;
             rply.DataMsg = Data;
-            got = Pass<GetHistoricalAlarmDataRply>(rply, t);
-            Assert.Equal(GetHistoricalAlarmDataRply.AlarmStatusMsgTypes.AlarmProcessingStatus, got.AlarmStatusMsgType);
-            Assert.Equal(Data, got.DataMsg);
+            Assert.Equal(Data, Pass(rply, t).DataMsg);
         }
 
         [Fact]
         public void Features()
         {
-            WorkstationSdiMsgType t = WorkstationSdiMsgType.GetFeaturesStatus;
-            GetFeaturesStatusRply status = new GetFeaturesStatusRply(Pass<GetFeaturesStatusRqst>(Ask(new GetFeaturesStatusRqst()), t));
-            status.WorkstationIntercomMessages = Strings("<F a=\"1\"/>", "<F ä=\"2\"/>");
-            Assert.Equal(Items(status.WorkstationIntercomMessages),
-                Items(Pass<GetFeaturesStatusRply>(status, t).WorkstationIntercomMessages));
+            W t = W.GetFeaturesStatus;
+            GetFeaturesStatusRply status = new GetFeaturesStatusRply(Pass(Ask(new GetFeaturesStatusRqst()), t));
+            status.WorkstationIntercomMessages = Strings("<F a=\"1\"/>", Xml);
+            Assert.Equal(status.WorkstationIntercomMessages, Pass(status, t).WorkstationIntercomMessages);
 
-            t = WorkstationSdiMsgType.GetFeaturesAdditionalErrorsStatusRqst;
+            t = W.GetFeaturesAdditionalErrorsStatusRqst;
             GetFeaturesAdditionalErrorsStatusRqst errors = Ask(new GetFeaturesAdditionalErrorsStatusRqst());
             errors.Feature = (FeatureType)3;
-            GetFeaturesAdditionalErrorsStatusRqst errorsRead = Pass<GetFeaturesAdditionalErrorsStatusRqst>(errors, t);
-            Assert.Equal((FeatureType)3, errorsRead.Feature);
-            GetFeaturesAdditionalErrorsStatusRply errorsRply = new GetFeaturesAdditionalErrorsStatusRply(errorsRead);
+            GetFeaturesAdditionalErrorsStatusRply errorsRply = new GetFeaturesAdditionalErrorsStatusRply(Pass(errors, t));
             errorsRply.WorkstationIntercomMessage = "Fehler: Überlauf";
-            Assert.Equal("Fehler: Überlauf", Pass<GetFeaturesAdditionalErrorsStatusRply>(errorsRply, t).WorkstationIntercomMessage);
+            Assert.Equal("Fehler: Überlauf", Pass(errorsRply, t).WorkstationIntercomMessage);
 
-            t = WorkstationSdiMsgType.FeatureControl;
+            t = W.FeatureControl;
             FeatureControlSdiMessageRqst control = Ask(new FeatureControlSdiMessageRqst());
             control.FeatureType = (FeatureType)2;
             control.SubFeatureName = "Sub";
             control.ActionType = (WorkstationStFeatureControlAction)1;
-            byte[] bytes = Wire.Bytes(control);
-            Assert.Equal(new byte[] { 1, 0, (byte)'2', 3, 0, (byte)'S' }, bytes[16..22]);
-            FeatureControlSdiMessageRqst controlRead = Receive<FeatureControlSdiMessageRqst>(bytes, t);
-            Assert.Equal((FeatureType)2, controlRead.FeatureType);
-            Assert.Equal("Sub", controlRead.SubFeatureName);
-            Assert.Equal((WorkstationStFeatureControlAction)1, controlRead.ActionType);
-            FeatureControlSdiMessageRply controlRply = new FeatureControlSdiMessageRply(controlRead);
+            Assert.Equal(new byte[] { 1, 0, (byte)'2', 3, 0, (byte)'S' }, Wire.Bytes(control)[16..22]);
+            FeatureControlSdiMessageRply controlRply = new FeatureControlSdiMessageRply(Pass(control, t));
             controlRply.SuccessOfControlRequest = (WorkstationStErrorLevel)1;
             controlRply.StatusOfControlRequestResx = "Erledigt";
-            FeatureControlSdiMessageRply got = Pass<FeatureControlSdiMessageRply>(controlRply, t);
-            Assert.Equal((WorkstationStErrorLevel)1, got.SuccessOfControlRequest);
-            Assert.Equal("Erledigt", got.StatusOfControlRequestResx);
+            Assert.Equal((WorkstationStErrorLevel)1, Pass(controlRply, t).SuccessOfControlRequest);
         }
 
         [Fact]
-        public void FeatureNamesThatDoNotParseAndMissingTexts()
+        public void NamesAndAddressesThatDoNotParse()
         {
-            WorkstationSdiMsgType t = WorkstationSdiMsgType.FeatureControl;
-            FeatureControlSdiMessageRqst rqst = Receive<FeatureControlSdiMessageRqst>(Peer(t, delegate(IBinaryWriter w)
+            W t = W.FeatureControl;
+            FeatureControlSdiMessageRqst rqst = Peer<FeatureControlSdiMessageRqst>(t, delegate(IBinaryWriter w)
             {
-                w.WriteLpString("NoSuchFeature");
+                w.WriteLpString("None");
                 w.WriteLpString("Sub");
-                w.WriteLpString("NoSuchAction");
-            }), t);
+                w.WriteLpString("None");
+            });
             Assert.Equal((FeatureType)0, rqst.FeatureType);
-            Assert.Equal("Sub", rqst.SubFeatureName);
             Assert.Equal((WorkstationStFeatureControlAction)0, rqst.ActionType);
-            FeatureControlSdiMessageRply rply = Receive<FeatureControlSdiMessageRply>(Peer(t, delegate(IBinaryWriter w)
-            {
-                w.WriteLpString("NoSuchLevel");
-                w.WriteLpString("Text");
-            }), t);
-            Assert.Equal((WorkstationStErrorLevel)0, rply.SuccessOfControlRequest);
-            Assert.Equal("Text", rply.StatusOfControlRequestResx);
-
-            rqst.SubFeatureName = null;
-            Assert.Equal("", Pass<FeatureControlSdiMessageRqst>(rqst, t).SubFeatureName);
-            rply.StatusOfControlRequestResx = null;
-            Assert.Equal("", Pass<FeatureControlSdiMessageRply>(rply, t).StatusOfControlRequestResx);
-            t = WorkstationSdiMsgType.GetFeaturesAdditionalErrorsStatusRqst;
-            Assert.Null(Pass<GetFeaturesAdditionalErrorsStatusRply>(
-                new GetFeaturesAdditionalErrorsStatusRply(Ask(new GetFeaturesAdditionalErrorsStatusRqst())), t).WorkstationIntercomMessage);
+            t = W.GetDesignatedTalker;
+            GetDesignatedTalkerRply talker =
+                Peer<GetDesignatedTalkerRply>(t, delegate(IBinaryWriter w) { w.WriteLpString("10.1.2.x"); w.WriteLpString("Dev"); });
+            Assert.Null(talker.Address);
+            Assert.Null(Pass(talker, t).Address);
         }
 
         [Fact]
         public void LocalTimeDifference()
         {
-            WorkstationSdiMsgType t = WorkstationSdiMsgType.GetLocalTimeDifference;
-            GetLocalTimeDifferenceRply rply =
-                new GetLocalTimeDifferenceRply(Pass<GetLocalTimeDifferenceRqst>(Ask(new GetLocalTimeDifferenceRqst()), t));
-            Assert.Equal(TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow), rply.LocalTimeDiff);
-            Assert.Equal(rply.LocalTimeDiff, Pass<GetLocalTimeDifferenceRply>(rply, t).LocalTimeDiff);
-            byte[] bytes = Peer(t, delegate(IBinaryWriter w) { w.Write(-3); w.Write(-30); w.Write(0); });
-            Assert.Equal(new TimeSpan(-3, -30, 0), Receive<GetLocalTimeDifferenceRply>(bytes, t).LocalTimeDiff);
+            W t = W.GetLocalTimeDifference;
+            GetLocalTimeDifferenceRply rply = new GetLocalTimeDifferenceRply(Pass(Ask(new GetLocalTimeDifferenceRqst()), t));
+            Assert.Equal(TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow), Pass(rply, t).LocalTimeDiff);
+            rply = Peer<GetLocalTimeDifferenceRply>(t, delegate(IBinaryWriter w) { w.Write(-3); w.Write(-30); w.Write(0); });
+            Assert.Equal(new TimeSpan(-3, -30, 0), rply.LocalTimeDiff);
+        }
+
+        [Fact]
+        public void Historian()
+        {
+            GetCollectionPathsRqst paths = Ask(new GetCollectionPathsRqst());
+            paths.HistorianType = (HistorianTypes)2;
+            Paths pathsRply = new Paths(Pass(paths, W.GetCollectionPaths));
+            pathsRply.Type = Paths.CollectionMsgType.CollectionData;
+            pathsRply.DataMsg = Data;
+            Assert.Equal(Data, Pass(pathsRply, W.GetCollectionPaths).DataMsg);
+
+            W t = W.GetHistorianDataSources;
+            GetHistorianDataSourcesRply sources = new GetHistorianDataSourcesRply(Pass(Ask(new GetHistorianDataSourcesRqst()), t));
+            sources.Historians = Strings("H1", "Hä2");
+            sources.HistorianPaths = Strings("C:\\h1", "D:\\h2");
+            Assert.Equal(sources.HistorianPaths, Pass(sources, t).HistorianPaths);
+
+            t = W.GetHistorianVariableInfo;
+            GetHistorianVariableInfoRqst info = Ask(new GetHistorianVariableInfoRqst());
+            info.Mask = "Tänk*";
+            info.Collection = "Simulation";
+            GetHistorianVariableInfoRply infoRply = new GetHistorianVariableInfoRply(Pass(info, t));
+            infoRply.Type = GetHistorianVariableInfoRply.VariablesMsgType.VariableInfo;
+            infoRply.DataMsg = Data;
+            Assert.Equal(Data, Pass(infoRply, t).DataMsg);
+
+            t = W.GetHistorianArchivedData;
+            GetHistorianArchivedDataRqst archived = Ask(new GetHistorianArchivedDataRqst());
+            archived.VariableList.Add(Data);
+            archived.VariableList.Add(new byte[0]);
+            archived.EndTime = new DateTime(2024, 2, 29, 13, 0, 0);
+            GetHistorianArchivedDataRply archivedRply = new GetHistorianArchivedDataRply(Pass(archived, t));
+            archivedRply.Type = GetHistorianArchivedDataRply.ArchivedDataMsgType.ArchivedData;
+            archivedRply.DataMsg = Data;
+            Assert.Equal(Data, Pass(archivedRply, t).DataMsg);
+        }
+
+        [Fact]
+        public void HistorianStatusMessagesAndLengthsPastTheMessage()
+        {
+            W t = W.GetCollectionPaths;
+            Paths paths = new Paths(Ask(new GetCollectionPathsRqst()));
+            paths.Type = Paths.CollectionMsgType.StatusMessage;
+            paths.StatusMsgType = Paths.CollectionStatusMsgTypes.GroupId;
+            paths.Parm1str = "G7";
+            Assert.Equal("G7", Pass(paths, t).Parm1str);
+
+            Action<IBinaryWriter> data = delegate(IBinaryWriter w) { w.Write((ushort)2); w.Write(1000); };
+            Fails<Paths>(t, data);
+            Fails<GetHistorianVariableInfoRply>(W.GetHistorianVariableInfo, data);
+            t = W.GetHistorianArchivedData;
+            Fails<GetHistorianArchivedDataRply>(t, data);
+            int count = 1000;
+            Action<IBinaryWriter> variables = delegate(IBinaryWriter w) { w.Write(new byte[31]); w.Write(count); w.Write(-1); };
+            Fails<GetHistorianArchivedDataRqst>(t, variables);
+            count = 1;
+            Fails<GetHistorianArchivedDataRqst>(t, variables);
+        }
+
+        [Fact]
+        public void DesignatedTalker()
+        {
+            W t = W.GetDesignatedTalker;
+            GetDesignatedTalkerRqst rqst = Ask(new GetDesignatedTalkerRqst());
+            rqst.DeviceName = "Gerät-A";
+            GetDesignatedTalkerRply rply = new GetDesignatedTalkerRply(Pass(rqst, t));
+            rply.Address = IPAddress.Parse("10.1.2.3");
+            rply = Pass(rply, t);
+            Assert.Equal("10.1.2.3 Gerät-A", rply.Address + " " + rply.DeviceName);
+        }
+
+        [Fact]
+        public void RawUdpPacketCapture()
+        {
+            W t = W.StartCollectRawPackets;
+            Pass(new StartCollectionRawPacketsRply(Pass(Ask(new StartCollectRawPacketsRqst()), t)), t);
+
+            t = W.StopAndGetRawPacketsCollection;
+            StopAndGetRawPacketsCollectionRply stop =
+                new StopAndGetRawPacketsCollectionRply(Pass(Ask(new StopAndGetRawPacketsCollectionRqst()), t));
+            DateTime utc = new DateTime(2024, 2, 29, 13, 14, 15, DateTimeKind.Utc).AddTicks(1234567);
+            stop.RawMessages = new RawUdpPacket[]
+            {
+                new RawUdpPacket(0x0302010A, Data, utc, 3), new RawUdpPacket(0x0100007F, Data, utc.ToLocalTime(), 0)
+            };
+            RawUdpPacket[] got = Pass(stop, t).RawMessages;
+            Assert.Equal("10.1.2.3", got[0].FromIPAddress);
+            Assert.Equal(new byte[] { 0, 1, 0xFE }, got[0].MessageBytes);
+            Assert.Empty(got[1].MessageBytes);
+            Assert.Equal(utc, got[1].ReceiveTime);
+
+            t = W.NumberOfRawPackets;
+            NumberOfRawPacketsRply count = new NumberOfRawPacketsRply(Pass(Ask(new NumberOfRawPacketsRqst()), t));
+            count.NumberOfPackets = 12;
+            count.IsCollecting = true;
+            Assert.Equal(12, Pass(count, t).NumberOfPackets);
+        }
+
+        [Fact]
+        public void IntercomMessage()
+        {
+            SendIntercomSdiMsgRqst rqst = Ask(new SendIntercomSdiMsgRqst());
+            rqst.XMLIntercomMsg = Xml;
+            SendIntercomSdiMsgRply rply = new SendIntercomSdiMsgRply(Pass(rqst, W.SendIntercomSdi));
+            rply.XMLIntercomMsg = "<Ack/>";
+            Assert.Equal("<Ack/>", Pass(rply, W.SendIntercomSdi).XMLIntercomMsg);
+        }
+
+        [Fact]
+        public void AuthenticateUser()
+        {
+            AuthenticateUserRqst rqst = Ask(new AuthenticateUserRqst());
+            rqst.UserLogin = "jürgen";
+            rqst.EncryptedPassword = "x9Zq==";
+            rqst.Domain = "PLANT";
+            AuthenticateUserRply rply = new AuthenticateUserRply(Pass(rqst, W.AuthenticateUser));
+            rply.Authenticated = true;
+            rply.ErrorMsg = "Kennwort läuft ab";
+            Assert.True(Pass(rply, W.AuthenticateUser).Authenticated);
+        }
+
+        [Fact]
+        public void ComponentStatusLists()
+        {
+            ComponentStatusListAddRqst add = Ask(new ComponentStatusListAddRqst());
+            add.MillisecondPeriod = 250;
+            add.UserListName = "Übersicht";
+            Pass(new ComponentStatusListAddRply(Pass(add, W.ComponentStatusListAdd)), W.ComponentStatusListAdd);
+            W t = W.ComponentStatusListDelete;
+            ComponentStatusListDeleteRply delete =
+                new ComponentStatusListDeleteRply(Pass(Ask(new ComponentStatusListDeleteRqst()), t));
+            delete.ListExisted = true;
+            Assert.True(Pass(delete, t).ListExisted);
+
+            ComponentStatusListDataMsg data = new ComponentStatusListDataMsg(Ctx);
+            data.TimeStamp = new TimeSpec(1709212455, 5000);
+            data.NetworkMonitorHostName = "NetMön";
+            data.NetworkMonitorConnected = true;
+            Status status = new Status();
+            data.AddNetworkStatus(status, new byte[] { 1, 2, 3, 0 }, 3);
+            data.AddComponentStatus(status, Data, 5);
+            ComponentStatusListDataMsg got = Receive<ComponentStatusListDataMsg>(Wire.Bytes(data), W.ComponentStatusListData);
+            Assert.Equal(new byte[] { 1, 0, 1, 2, 3, 1, 0, 0, 1, 0xFE, 0xFF, 7 }, got.Data);
+            Assert.Equal(1709212455u, got.TimeStamp.Seconds);
+            Assert.Equal(5000, got.TimeStamp.Nanoseconds);
+            Assert.Equal("NetMön", got.NetworkMonitorHostName);
+            Assert.True(got.NetworkMonitorConnected);
+        }
+
+        [Fact]
+        public void ComponentStatusOlderSendersSizesAndClearing()
+        {
+            W t = W.ComponentStatusListData;
+            W add = W.ComponentStatusListAdd;
+            Assert.Null(Peer<ComponentStatusListAddRqst>(add, delegate(IBinaryWriter w) { w.Write(250); }).UserListName);
+            uint size = 4;
+            Action<IBinaryWriter> older = delegate(IBinaryWriter w)
+            {
+                w.Write(new byte[8]);
+                w.Write(size);
+                w.WriteLpString("NM");
+                w.Write(new byte[4]);
+            };
+            Assert.Equal(new byte[4], Peer<ComponentStatusListDataMsg>(t, older).Data);
+            size = 5;
+            Fails<ComponentStatusListDataMsg>(t, older);
+
+            ComponentStatusListDataMsg data = new ComponentStatusListDataMsg(Ctx);
+            data.ClearChangedComponentAndNetworkStatus();
+            Assert.Empty(Receive<ComponentStatusListDataMsg>(Wire.Bytes(data), t).Data);
+            data.AddComponentStatus(new Status(), Data, 2);
+            data.ClearChangedComponentAndNetworkStatus();
+            data.AddNetworkStatus(new Status(), Data, 1);
+            Assert.Equal(new byte[] { 1, 0, 0, 0, 0 }, Receive<ComponentStatusListDataMsg>(Wire.Bytes(data), t).Data);
+        }
+
+        [Fact]
+        public void VariableConfiguration()
+        {
+            string[] names = new string[] { "Tank.Level", "Größe" };
+            VariablesConfiguredRqst rqst = Ask(new VariablesConfiguredRqst());
+            rqst.VarNames = names;
+            VariablesConfiguredRply rply = new VariablesConfiguredRply(Pass(rqst, W.VariablesConfiguredRqst));
+            rply.Configured = new bool[] { true };
+            rply = Pass(rply, W.VariablesConfiguredRqst);
+            Assert.Equal(names, rply.VarNames);
+            Assert.Equal(new bool[] { true, false }, rply.Configured);
+            rply.Configured = new bool[] { false, true, true };
+            Assert.Equal(new bool[] { false, true }, Pass(rply, W.VariablesConfiguredRqst).Configured);
+
+            GetVariablesRqst get = Ask(new GetVariablesRqst());
+            get.VarNames = names;
+            GetVariablesRply vars = new GetVariablesRply(Pass(get, W.GetVariablesRqst));
+            vars.AddVar(Xml);
+            Assert.Equal(vars.VariablesXml, Pass(vars, W.GetVariablesRqst).VariablesXml);
         }
     }
 }

@@ -62,7 +62,7 @@ namespace QuataTro.Sdi.Workstation
         public override void Write(IBinaryWriter writer,
                                    bool isRetry)
         {
-            Hdr.MsgSize = WorkstationSdiHeader.SizeOf + 2;
+            Hdr.MsgSize = WorkstationSdiHeader.SizeOf + 2 + (uint)(System.Text.Encoding.UTF8.GetByteCount(m_Mask + m_Collection) + 2 * SdiMessage.LpStrLen);
             WriteFullHeader(writer, isRetry);
 
             writer.Write((ushort)m_HistorianType);
