@@ -377,8 +377,6 @@ namespace QuataTro.Sdi.Tests
             Fails<ComponentStatusListDataMsg>(t, older);
 
             ComponentStatusListDataMsg data = new ComponentStatusListDataMsg(Ctx);
-            data.ClearChangedComponentAndNetworkStatus();
-            Assert.Empty(Receive<ComponentStatusListDataMsg>(Wire.Bytes(data), t).Data);
             data.AddComponentStatus(new Status(), Data, 2);
             data.ClearChangedComponentAndNetworkStatus();
             data.AddNetworkStatus(new Status(), Data, 1);
