@@ -129,7 +129,7 @@ namespace QuataTro.Sdi.Workstation
 
 		public override void Write(IBinaryWriter writer, bool isRetry)
 		{
-			Hdr.MsgSize = 4;
+			Hdr.MsgSize = WorkstationSdiHeader.SizeOf;
 
 			// write the header
 			WriteFullHeader(writer, isRetry);
