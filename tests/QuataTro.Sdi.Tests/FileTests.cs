@@ -34,7 +34,8 @@ namespace QuataTro.Sdi.Tests
         public void WriteFileSendsDescriptionAndContents()
         {
             string local = MakeFile("a.bin", 20000);
-            Progress prog = new Progress(0, 20000);
+            TestBar prog = new TestBar();
+            prog.SetRange(0, 20000, 0);
             WriteFileFullyQualifiedMsgRqst rqst = new WriteFileFullyQualifiedMsgRqst(local, "D:\\Daten\\Größe.bin", true, false, prog);
             byte[] bytes = Request(rqst);
             WorkstationSdiHeader wh;
@@ -66,7 +67,8 @@ namespace QuataTro.Sdi.Tests
         public void WriteFileRetryAndMissingFile()
         {
             string local = MakeFile("b.bin", 5000);
-            Progress prog = new Progress(0, 5000);
+            TestBar prog = new TestBar();
+            prog.SetRange(0, 5000, 0);
             WriteFileFullyQualifiedMsgRqst rqst = new WriteFileFullyQualifiedMsgRqst(local, "r.bin", false, true, prog);
             byte[] first = Wire.Bytes(rqst);
             MemoryStream retry = new MemoryStream();
@@ -98,7 +100,8 @@ namespace QuataTro.Sdi.Tests
             ReadFileFullyQualifiedRply sent = new ReadFileFullyQualifiedRply(atServer);
             sent.LocalFileName = served;
             string local = Path.Combine(m_Dir, "copy.txt");
-            Progress prog = new Progress(0, 100);
+            TestBar prog = new TestBar();
+            prog.SetRange(0, 100, 0);
             var rply = Receive(Wire.Bytes(sent), Ws.ReadFileFullyQualified,
                 delegate(Wh h) { return new ReadFileFullyQualifiedRply(h, local, prog); });
             Assert.Equal(3000u, rply.FileSize);
@@ -359,47 +362,6 @@ namespace QuataTro.Sdi.Tests
             Assert.Equal(expected.UserID, actual.UserID);
             Assert.Equal(expected.ErrorMsg, actual.ErrorMsg);
             Assert.Equal(expected.GetBytes(), actual.GetBytes());
-        }
-
-        /// <summary>The caller's progress bar.</summary>
-        private class Progress : IProgressBar
-        {
-            private int m_Minimum;
-            private int m_Maximum;
-            private int m_Value;
-
-            public Progress(int minimum, int maximum)
-            {
-                SetRange(minimum, maximum, 0);
-            }
-
-            public void SetRange(int minimum, int maximum, int value)
-            {
-                m_Minimum = minimum;
-                m_Maximum = maximum;
-                m_Value = value;
-            }
-
-            public int Minimum
-            {
-                get { return m_Minimum; }
-            }
-
-            public int Maximum
-            {
-                get { return m_Maximum; }
-            }
-
-            public int Value
-            {
-                get { return m_Value; }
-                set { m_Value = value; }
-            }
-
-            public string LabelText
-            {
-                set { }
-            }
         }
     }
 }
