@@ -18,14 +18,9 @@ namespace QuataTro.Sdi.Tests
         /// <summary>Header (MsgSize off by misclaim), then payload.</summary>
         private static byte[] Frame(SdiMsgType type, int misclaim, Action<IBinaryWriter> payload)
         {
-            byte[] body = Wire.Build(payload);
-            return Wire.Build(delegate(IBinaryWriter w)
-            {
-                w.Write((int)type);
-                w.Write((uint)(SdiHeader.SizeOf + body.Length + misclaim));
-                w.Write(Ctx);
-                w.Write(body);
-            });
+            byte[] bytes = Wire.Message((int)type, Ctx, payload);
+            BitConverter.GetBytes((uint)(bytes.Length + misclaim)).CopyTo(bytes, 4);
+            return bytes;
         }
 
         /// <summary>The request sends type, user context, size and payload as framed, and the same on a retry.</summary>

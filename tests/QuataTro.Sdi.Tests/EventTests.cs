@@ -32,14 +32,7 @@ namespace QuataTro.Sdi.Tests
 
         private static byte[] Message(int type, Action<IBinaryWriter> payload)
         {
-            byte[] body = Wire.Build(payload);
-            return Wire.Build(delegate(IBinaryWriter w)
-            {
-                w.Write(type);
-                w.Write(SdiHeader.SizeOf + (uint)body.Length);
-                w.Write(0x5A5Au);
-                w.Write(body);
-            });
+            return Wire.Message(type, 0x5A5Au, payload);
         }
 
         private static IBinaryReader Open(byte[] bytes, SdiMsgType type, out SdiHeader hdr)

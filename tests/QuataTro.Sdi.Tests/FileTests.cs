@@ -331,15 +331,7 @@ namespace QuataTro.Sdi.Tests
         /// <summary>A workstation reply as a server sends it, MsgSize the bytes laid out.</summary>
         private static byte[] Reply(Ws type, Action<IBinaryWriter> body)
         {
-            byte[] payload = Wire.Build(body);
-            return Wire.Build(delegate(IBinaryWriter w)
-            {
-                w.Write((int)SdiMsgType.WorkstationMessage);
-                w.Write(WorkstationSdiHeader.SizeOf + (uint)payload.Length);
-                w.Write(Ctx);
-                w.Write((int)type);
-                w.Write(payload);
-            });
+            return Wire.WorkstationMessage(type, Ctx, body);
         }
 
         private static void Fill(FileStatusEx status, string user, string error)

@@ -50,15 +50,7 @@ namespace QuataTro.Sdi.Tests
         /// <summary>A workstation message a peer sends: the headers, then the body the test lays out.</summary>
         private static IBinaryReader Peer(WsType type, Action<IBinaryWriter> body, out WsHeader wh)
         {
-            byte[] payload = Wire.Build(body);
-            WsHeader head = new WsHeader(type);
-            head.Hdr.MsgSize = (uint)(WsHeader.SizeOf + payload.Length);
-            byte[] bytes = Wire.Build(delegate(IBinaryWriter w)
-            {
-                head.Write(w, false);
-                w.Write(payload);
-            });
-            return Wire.OpenWorkstation(bytes, out wh);
+            return Wire.OpenWorkstation(Wire.WorkstationMessage(type, 0, body), out wh);
         }
 
         /// <summary>A TagVarsWrite body a peer sends: mask, time stamp, one INT_16 variable, then the given bytes.</summary>

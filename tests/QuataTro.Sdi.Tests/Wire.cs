@@ -27,6 +27,29 @@ namespace QuataTro.Sdi.Tests
             return stream.ToArray();
         }
 
+        /// <summary>A message as a peer sends it: the SDI header (MsgSize = the bytes), then the payload.</summary>
+        public static byte[] Message(int type, uint userContext, Action<IBinaryWriter> payload)
+        {
+            byte[] body = Build(payload);
+            return Build(delegate(IBinaryWriter w)
+            {
+                w.Write(type);
+                w.Write(SdiHeader.SizeOf + (uint)body.Length);
+                w.Write(userContext);
+                w.Write(body);
+            });
+        }
+
+        /// <summary>A workstation message as a peer sends it: both headers, then the payload.</summary>
+        public static byte[] WorkstationMessage(WorkstationSdiMsgType type, uint userContext, Action<IBinaryWriter> payload)
+        {
+            return Message((int)SdiMsgType.WorkstationMessage, userContext, delegate(IBinaryWriter w)
+            {
+                w.Write((int)type);
+                payload(w);
+            });
+        }
+
         /// <summary>A reader over the bytes, with the SDI header already read.</summary>
         public static IBinaryReader Open(byte[] bytes, out SdiHeader hdr)
         {

@@ -70,11 +70,7 @@ namespace QuataTro.Sdi.Tests
         /// <summary>Reads a message laid out by the test as a peer sends it.</summary>
         private static T Peer<T>(W type, Action<IBinaryWriter> payload) where T : WorkstationSdiMessage
         {
-            byte[] body = Wire.Build(payload);
-            WorkstationSdiHeader wh = new WorkstationSdiHeader(type);
-            wh.Hdr.MsgSize += (uint)body.Length;
-            wh.Hdr.UserContext = Ctx;
-            return Receive<T>(Wire.Build(delegate(IBinaryWriter w) { wh.Write(w, false); w.Write(body); }), type);
+            return Receive<T>(Wire.WorkstationMessage(type, Ctx, payload), type);
         }
 
         private static void Fails<T>(W type, Action<IBinaryWriter> payload) where T : WorkstationSdiMessage
