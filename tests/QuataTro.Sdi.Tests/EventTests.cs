@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using QuataTro.Automation;
@@ -351,9 +352,22 @@ namespace QuataTro.Sdi.Tests
         {
             ApplicationRevision revision = new ApplicationRevision();
             revision.BackupFlashMinorRev = new TimeType(1700000000);
-            Assert.Equal("RunningMajorRev=1970-01-01 00:00:01 RunningMinorRev=1970-01-01 00:00:02 "
+            string text = "RunningMajorRev=1970-01-01 00:00:01 RunningMinorRev=1970-01-01 00:00:02 "
                 + "ActiveFlashMajorRev=1970-01-01 00:00:03 ActiveFlashMinorRev=1970-01-01 00:00:04 "
-                + "BackupFlashMajorRev=1970-01-01 00:00:05 BackupFlashMinorRev=2023-11-14 22:13:20 ", revision.ToString());
+                + "BackupFlashMajorRev=1970-01-01 00:00:05 BackupFlashMinorRev=2023-11-14 22:13:20 ";
+            Assert.Equal(text, revision.ToString());
+
+            // the same text wherever the library runs
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+                Assert.Equal(text, revision.ToString());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

@@ -372,7 +372,12 @@ namespace QuataTro.Sdi.Tests
             size = 5;
             Fails<ComponentStatusListDataMsg>(t, older);
 
+            // sent before any status, cleared as after every send, and sent again
             ComponentStatusListDataMsg data = new ComponentStatusListDataMsg(Ctx);
+            Receive<ComponentStatusListDataMsg>(Wire.Bytes(data), t);
+            data.ClearChangedComponentAndNetworkStatus();
+            Assert.Empty(Receive<ComponentStatusListDataMsg>(Wire.Bytes(data), t).Data);
+
             data.AddComponentStatus(new Status(), Data, 2);
             data.ClearChangedComponentAndNetworkStatus();
             data.AddNetworkStatus(new Status(), Data, 1);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace QuataTro.Automation
 {
@@ -20,7 +21,7 @@ namespace QuataTro.Automation
         public static explicit operator string(TimeType time)
         {
             DateTime utc = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(time.m_Seconds);
-            return utc.ToString("yyyy-MM-dd HH:mm:ss");
+            return utc.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
         }
     }
 }

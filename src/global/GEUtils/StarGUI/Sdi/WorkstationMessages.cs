@@ -432,7 +432,7 @@ namespace QuataTro.Sdi.Workstation
 		{
 			m_ComponentStatiBytes.Clear();
 			m_NetworkStatiBytes.Clear();
-			m_DataUsed = 4;
+			m_DataUsed = m_Data == null ? 0 : 4;
 		}
 
 		public override void Write(IBinaryWriter writer, bool isRetry)
