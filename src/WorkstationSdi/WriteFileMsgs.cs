@@ -441,6 +441,7 @@ namespace QuataTro.Sdi.Workstation
 		{
 			FileStream fStream = null;
 			long fileSize = 0;
+			bool started = false;
 
 			try
 			{
@@ -448,6 +449,7 @@ namespace QuataTro.Sdi.Workstation
 				fileSize = fi.Exists ? fi.Length : 0;
 				fStream = new FileStream(LocalFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
 				Hdr.MsgSize = WorkstationSdiHeader.SizeOf + sizeof(uint) + sizeof(UInt64) + sizeof(UInt64) + sizeof(UInt64) + (uint)fileSize;
+				started = true;
 				WriteFullHeader(writer, false);
 				writer.Write( (uint)fileSize );
 				writer.Write( (UInt64)fi.CreationTime.Ticks );
@@ -459,6 +461,11 @@ namespace QuataTro.Sdi.Workstation
 			catch( Exception exc ) 
 			{
 				GeTrace.WriteLine( "Exception in ReadFileFullyQualifiedRply-Write: " + exc );
+				// the reply has begun: an error reply now would land inside it
+				if( started )
+				{
+					throw;
+				}
 				ErrorRply errRply = new ErrorRply(Hdr,SdiErrorCode.CANNOT_OPEN_FILE);
 				errRply.DebugMessage = "Server error in ProcessMessages: " + exc.Message + " FileName on workstation server : " + this.LocalFileName;
 				errRply.Write(writer, false);
@@ -512,7 +519,14 @@ namespace QuataTro.Sdi.Workstation
 						byte[] fileContents = reader.ReadByteArray((int)readSize);
 						if (savedException == null)
 						{
-							fileStream.Write(fileContents, 0, fileContents.Length);
+							try
+							{
+								fileStream.Write(fileContents, 0, fileContents.Length);
+							}
+							catch (Exception exc)
+							{
+								savedException = exc;
+							}
 						}
 						bytesReceivedTotal += fileContents.Length;
 

@@ -52,6 +52,23 @@ namespace QuataTro.Sdi.Tests
             return Read(Frame(type, 0, payload), make);
         }
 
+        /// <summary>A request as the device received it.</summary>
+        private static T Asked<T>(T rqst) where T : SdiMessage
+        {
+            rqst.Hdr.UserContext = Ctx;
+            return rqst;
+        }
+
+        /// <summary>The device's reply, sized as written, read back by the client to the last byte.</summary>
+        private static T Answered<T>(SdiMessage reply, Func<SdiHeader, T> make) where T : SdiMessage
+        {
+            byte[] bytes = Wire.Bytes(reply);
+            Assert.Equal((uint)bytes.Length, reply.Hdr.MsgSize);
+            T got = Read(bytes, make);
+            Assert.Equal(Ctx, got.Hdr.UserContext);
+            return got;
+        }
+
         private static void Nothing(IBinaryWriter w)
         {
         }
@@ -190,6 +207,59 @@ namespace QuataTro.Sdi.Tests
             Assert.Equal(250u, up.TriggerSample);
             Assert.Equal(When, up.TriggerTime.ToUTCDateTime());
             Assert.Equal(new byte[] { 9, 8, 7 }, up.Data);
+        }
+
+        [Fact]
+        public void RepliesTheDeviceBuildsFromTheRequests()
+        {
+            GetCbufCfgRply cfg = new GetCbufCfgRply(Asked(new GetCbufCfgRqst()));
+            cfg.AddVar(0x0A000001u, "Speed", "Shaft speed", "rpm");
+            SdiCapBufVar trigger = (SdiCapBufVar)cfg.CapBufCfg.TriggerVar;
+            trigger.Token = 0x01000003u;
+            trigger.Name = "Trip";
+            cfg.CapBufCfg.FileName = "trip.cbf";
+            SdiCapBufCfg got = Answered(cfg, delegate(SdiHeader h) { return new GetCbufCfgRply(h); }).CapBufCfg;
+            Assert.Equal("rpm", ((ISdiCBufVarInfo)got.Vars[0]).Units);
+            Assert.Equal(0x01000003u, got.TriggerVar.Token);
+            Assert.Equal("Trip", got.TriggerVar.Name);
+            Assert.Equal("trip.cbf", got.FileName);
+            Assert.Equal("", got.Description);
+
+            GetDdrRevRply rev = new GetDdrRevRply(Asked(new GetDdrRevRqst()));
+            rev.BackupRev = 9;
+            Assert.Equal(9u, Answered(rev, delegate(SdiHeader h) { return new GetDdrRevRply(h); }).BackupRev);
+            OnlineIncrementalLoadExecRply load = new OnlineIncrementalLoadExecRply(Asked(new OnlineIncrementalLoadExecRqst()));
+            load.OnlineLoadStatus = -2;
+            Assert.Equal(-2, Answered(load, delegate(SdiHeader h) { return new OnlineIncrementalLoadExecRply(h); }).OnlineLoadStatus);
+
+            SdiDisagreementInfo info = new SdiDisagreementInfo();
+            info.TimeStamp = When;
+            info.Token = 0x0A000011u;
+            info.Value = -3.0;
+            info.Median = 2.0;
+            SdiDisagreementInfo[] list = new SdiDisagreementInfo[] { info };
+            GetSEDisagreeHistoryRply seHistory = new GetSEDisagreeHistoryRply(Asked(new GetSEDisagreeHistoryRqst()));
+            seHistory.SEDisagreementHistoryList = list;
+            GetSEDisagreeActiveRply seActive = new GetSEDisagreeActiveRply(Asked(new GetSEDisagreeActiveRqst()));
+            seActive.SEDisagreementActiveList = list;
+            GetOutputDisagreeHistoryRply outHistory = new GetOutputDisagreeHistoryRply(Asked(new GetOutputDisagreeHistoryRqst()));
+            outHistory.OutputDisagreementHistoryList = list;
+            GetOutputDisagreeActiveRply outActive = new GetOutputDisagreeActiveRply(Asked(new GetOutputDisagreeActiveRqst()));
+            outActive.OuputDisagreementActiveList = list;
+            SdiDisagreementInfo[][] lists = new SdiDisagreementInfo[][]
+            {
+                Answered(seHistory, delegate(SdiHeader h) { return new GetSEDisagreeHistoryRply(h); }).SEDisagreementHistoryList,
+                Answered(seActive, delegate(SdiHeader h) { return new GetSEDisagreeActiveRply(h); }).SEDisagreementActiveList,
+                Answered(outHistory, delegate(SdiHeader h) { return new GetOutputDisagreeHistoryRply(h); }).OutputDisagreementHistoryList,
+                Answered(outActive, delegate(SdiHeader h) { return new GetOutputDisagreeActiveRply(h); }).OuputDisagreementActiveList
+            };
+            foreach (SdiDisagreementInfo[] back in lists)
+            {
+                Assert.Equal(When, back[0].TimeStamp);
+                Assert.Equal(0x0A000011u, back[0].Token);
+                Assert.Equal(-3.0, back[0].Value);
+                Assert.Equal(2.0, back[0].Median);
+            }
         }
 
         [Fact]

@@ -141,6 +141,27 @@ namespace QuataTro.Sdi.Tests
             ReadFileFullyQualifiedRply rply = new ReadFileFullyQualifiedRply(wh, local, null);
             Assert.Throws<EndOfStreamException>(delegate { rply.Read(reader); });
             Assert.Equal(10, new FileInfo(local).Length);
+
+            // the connection drops a send of the contents: no error reply inside the begun reply
+            DroppedSend dropped = new DroppedSend();
+            Assert.Throws<IOException>(delegate { sent.Write(new StreamBinaryWriter(dropped), false); });
+            Assert.Equal(Wh.SizeOf + 28, dropped.Length);
+        }
+
+        /// <summary>A connection whose first send of more than 1 KB fails, as a socket's send times out.</summary>
+        private class DroppedSend : MemoryStream
+        {
+            private bool m_Dropped;
+
+            public override void Write(byte[] buffer, int offset, int count)
+            {
+                if (!m_Dropped && count > 1024)
+                {
+                    m_Dropped = true;
+                    throw new IOException("send timed out");
+                }
+                base.Write(buffer, offset, count);
+            }
         }
 
         [Fact]

@@ -324,6 +324,11 @@ namespace QuataTro.Sdi.Tests
             rply.Authenticated = true;
             rply.ErrorMsg = "Kennwort läuft ab";
             Assert.True(Pass(rply, W.AuthenticateUser).Authenticated);
+            // a local account: no domain
+            AuthenticateUserRqst local = Ask(new AuthenticateUserRqst());
+            local.UserLogin = "jürgen";
+            local.EncryptedPassword = "x9Zq==";
+            Assert.Equal("", Pass(local, W.AuthenticateUser).Domain);
         }
 
         [Fact]

@@ -11,10 +11,10 @@ namespace QuataTro.Sdi.Workstation
 	{
 		public static WorkstationSdiMsgType MsgType = WorkstationSdiMsgType.AuthenticateUser;
 		// the user login name
-		private string m_User;
+		private string m_User = "";
 		// encrypted password
-		private string m_EncryptedPassword;
-		private string m_Domain;
+		private string m_EncryptedPassword = "";
+		private string m_Domain = "";
 
 		//---- constructors -----
 		public AuthenticateUserRqst() : base( MsgType) {} // constructor

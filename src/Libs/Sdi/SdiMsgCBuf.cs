@@ -28,9 +28,9 @@ namespace QuataTro.Sdi
 
         protected uint m_TriggerPreSamples;
 
-        protected string m_FileName;
+        protected string m_FileName = "";
 
-        protected string m_Description;
+        protected string m_Description = "";
 
         public uint MajorRev
         {
@@ -112,7 +112,7 @@ namespace QuataTro.Sdi
 
         protected ArrayList m_Vars = new ArrayList();
 
-        protected SdiCapBufVar m_TriggerVar = new SdiCapBufVar(0,null,null,null);
+        protected SdiCapBufVar m_TriggerVar = new SdiCapBufVar(0,"","","");
 
         public ISdiCBufVarInfo TriggerVar
         {
@@ -147,6 +147,8 @@ namespace QuataTro.Sdi
             size += 2 + Encoding.UTF8.GetByteCount(TriggerVar.Name);	    // lpString 
             size += 2 + Encoding.UTF8.GetByteCount(TriggerVar.Description);// lpString
             size += 2 + Encoding.UTF8.GetByteCount(TriggerVar.Units);      // LPString
+            size += 2 + Encoding.UTF8.GetByteCount(m_FileName);       // lpString
+            size += 2 + Encoding.UTF8.GetByteCount(m_Description);    // lpString
 
             return 35 + size;
         }
@@ -173,6 +175,13 @@ namespace QuataTro.Sdi
                 writer.WriteLpString(v.Description);
                 writer.WriteLpString(v.Units);
             }
+            writer.Write(m_TriggerVar.Token);
+            writer.WriteLpString(m_TriggerVar.Name);
+            writer.WriteLpString(m_TriggerVar.Description);
+            writer.WriteLpString(m_TriggerVar.Units);
+            // non-Shared Items
+            writer.WriteLpString(m_FileName);
+            writer.WriteLpString(m_Description);
         }
         // Input
         protected internal void Read(IBinaryReader reader)

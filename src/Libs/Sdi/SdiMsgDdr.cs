@@ -99,7 +99,7 @@ namespace QuataTro.Sdi
         {
         }
 
-        public GetDdrRevRply(DdrLoadExecRqst rqst)
+        public GetDdrRevRply(GetDdrRevRqst rqst)
             : base(12,true)
         {
             Hdr.MsgType = MsgType;

@@ -36,6 +36,25 @@ namespace QuataTro.Sdi
             get { return mMedian; }
             set { mMedian = value; }
         }          
+
+        /// <summary>
+        /// The records as a reply carries them, in the layout its Read parses.
+        /// </summary>
+        internal static byte[] GetBytes(SdiDisagreementInfo[] list)
+        {
+            MemoryStream stream = new MemoryStream();
+            BinaryWriter LM_Binary = new BinaryWriter(stream);
+            foreach (SdiDisagreementInfo LM_Disagreement in list)
+            {
+                TimeSpec time = new TimeSpec(LM_Disagreement.TimeStamp);
+                LM_Binary.Write(time.Seconds);
+                LM_Binary.Write(time.Nanoseconds);
+                LM_Binary.Write(LM_Disagreement.Token);
+                LM_Binary.Write(LM_Disagreement.Value);
+                LM_Binary.Write(LM_Disagreement.Median);
+            }
+            return stream.ToArray();
+        }
     }
 
     public class GetSEDisagreeHistoryRqst : SdiMessage
@@ -91,7 +110,7 @@ namespace QuataTro.Sdi
         public SdiDisagreementInfo[] SEDisagreementHistoryList
         {
             get { return mDisagreementList; }
-            set { mDisagreementList = value; }
+            set { mDisagreementList = value; m_Data = SdiDisagreementInfo.GetBytes(value); }
         }
 
         public override void Write(IBinaryWriter writer, bool isRetry)
@@ -197,7 +216,7 @@ namespace QuataTro.Sdi
         public SdiDisagreementInfo[] SEDisagreementActiveList
         {
             get { return mDisagreementList; }
-            set { mDisagreementList = value; }
+            set { mDisagreementList = value; m_Data = SdiDisagreementInfo.GetBytes(value); }
         }
 
         public override void Write(IBinaryWriter writer, bool isRetry)
@@ -303,7 +322,7 @@ namespace QuataTro.Sdi
         public SdiDisagreementInfo[] OutputDisagreementHistoryList
         {
             get { return mDisagreementList; }
-            set { mDisagreementList = value; }
+            set { mDisagreementList = value; m_Data = SdiDisagreementInfo.GetBytes(value); }
         }
 
         public override void Write(IBinaryWriter writer, bool isRetry)
@@ -409,7 +428,7 @@ namespace QuataTro.Sdi
         public SdiDisagreementInfo[] OuputDisagreementActiveList
         {
             get { return mDisagreementList; }
-            set { mDisagreementList = value; }
+            set { mDisagreementList = value; m_Data = SdiDisagreementInfo.GetBytes(value); }
         }
 
         public override void Write(IBinaryWriter writer, bool isRetry)

@@ -72,8 +72,8 @@ namespace QuataTro.Sdi
         /// <summary>
         /// Constructor.  This is used by the reciever to construct messages being replied to
         /// </summary>
-        public DeviceBackupLoadExecRply(OnlineLoadExecRqst rqst)
-            : base(0, true)
+        public DeviceBackupLoadExecRply(DeviceBackupLoadExecRqst rqst)
+            : base(4, true)
         {
             Hdr.MsgType = DeviceBackupLoadExecRply.MsgType;
             Hdr.UserContext = rqst.Hdr.UserContext;

@@ -92,8 +92,8 @@ namespace QuataTro.Sdi
         /// <summary>
         /// Constructor.  This is used by the reciever to construct messages being replied to
         /// </summary>
-        public OnlineIncrementalLoadExecRply(OnlineLoadExecRqst rqst)
-            : base(0, true)
+        public OnlineIncrementalLoadExecRply(OnlineIncrementalLoadExecRqst rqst)
+            : base(4, true)
         {
             Hdr.MsgType = MsgType;
             Hdr.UserContext = rqst.Hdr.UserContext;

@@ -249,6 +249,7 @@ namespace QuataTro.Sdi.Workstation
 			catch(Exception e)
 			{
 				GeTrace.WriteLine(e.ToString()); 
+				throw;
 			}
 		
 		}

@@ -71,6 +71,7 @@ namespace QuataTro.Sdi.Workstation
             m_DataMsgstr = "";
             m_AlarmStatusMsgType = AlarmStatusMsgTypes.NoStatusMsg;
             m_Parm1 = 0;
+            m_Parm1str = "";
         }
         #endregion // Methods
 

@@ -10,7 +10,7 @@ namespace QuataTro.Sdi.Workstation
 
         // Description:
         //   The XML-encoded alarm configuration p-code.
-        private string m_XMLAlarmConfigPCode;
+        private string m_XMLAlarmConfigPCode = "";
 
         #region Constructors
         

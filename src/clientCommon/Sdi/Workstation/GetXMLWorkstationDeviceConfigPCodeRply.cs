@@ -11,7 +11,7 @@ namespace QuataTro.Sdi.Workstation
 
         // Description:
         //   The XML-encoded workstation device configuration p-code.
-        private string m_XMLWorkstationDeviceConfigPCode;
+        private string m_XMLWorkstationDeviceConfigPCode = "";
 
         #region Constructors
         

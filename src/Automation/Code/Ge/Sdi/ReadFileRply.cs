@@ -136,7 +136,16 @@ namespace QuataTro.Sdi.Classic
                         byte[] b = reader.ReadByteArray(readLen);
 
                         if (writeException == null)
-                            fileStream.Write(b, 0, b.Length);
+                        {
+                            try
+                            {
+                                fileStream.Write(b, 0, b.Length);
+                            }
+                            catch (Exception exc)
+                            {
+                                writeException = exc;
+                            }
+                        }
 
                         m_BytesRead += (uint)b.Length;
 

@@ -38,7 +38,7 @@ namespace QuataTro.Sdi
         private bool m_UdhCommunicator;
         public static SdiMsgType MsgType = SdiMsgType.AnalogAlarmAndEventNotification;
         public AnalogAlarmAndEventNotificationRply(SdiHeader hdr) : base(hdr) { }
-        public AnalogAlarmAndEventNotificationRply(AlarmAndEventNotificationRqst rqst)
+        public AnalogAlarmAndEventNotificationRply(AnalogAlarmAndEventNotificationRqst rqst)
             : base(0, true)
         {
             Hdr.MsgType = MsgType;
