@@ -54,7 +54,7 @@ namespace QuataTro.Sdi
         public void AddTask(string taskName)
         {
             m_TaskNames.Add(taskName);
-            Hdr.MsgSize += (UInt32)(System.Text.Encoding.UTF8.GetByteCount(taskName) + 2);
+            Hdr.MsgSize += (UInt32)(System.Text.Encoding.UTF8.GetByteCount(taskName) + LpStrLen);
         }
 
         public string GetTaskName(int index)

@@ -10,8 +10,8 @@ namespace QuataTro.Sdi
         public DamProfilerListDeleteSend() : base(0, true)
         {
             Hdr.MsgType = MsgType;
-            Hdr.MsgSize = 12;   
-            Hdr.SdiMsgTypeNumber = 1011;
+            Hdr.MsgSize = SdiHeader.SizeOf;   
+            Hdr.SdiMsgTypeNumber = (int)SdiMsgType.DamProfilerListDelete;
         }
 
 

@@ -122,7 +122,7 @@ namespace QuataTro.Sdi
         protected UInt32 m_ProducerID;
         protected UInt16 m_ProducerChannel;
 
-        public DiagnosticCell(IBinaryReader reader, string producedName, UInt32 producerID, UInt16 producerChannel)
+        public DiagnosticCell(IBinaryReader reader, string producerName, UInt32 producerID, UInt16 producerChannel)
         {
             m_EventID = reader.ReadUInt32();
             m_MessageNumber = reader.ReadUInt32();
@@ -139,7 +139,7 @@ namespace QuataTro.Sdi
 
             m_ProducerChannel = producerChannel;
             m_ProducerID = producerID;
-            m_ProducerName = producedName;
+            m_ProducerName = producerName;
         }
 
         #region IDiagnosticEvent Members
@@ -249,15 +249,15 @@ namespace QuataTro.Sdi
         {
             base.Read(reader);
 
-            UInt32 tardProducerId = reader.ReadUInt32();
-            UInt16 tardProducerChannel = reader.ReadUInt16();
+            UInt32 producerId = reader.ReadUInt32();
+            UInt16 producerChannel = reader.ReadUInt16();
             string producerName = reader.ReadZString(4);
             UInt16 numEvents = reader.ReadUInt16();
 
             m_Diagnostics = new DiagnosticCell[numEvents];
 
             for (UInt16 i = 0; i < numEvents; i++)
-                m_Diagnostics[i] = new DiagnosticCell(reader, producerName, tardProducerId, tardProducerChannel);
+                m_Diagnostics[i] = new DiagnosticCell(reader, producerName, producerId, producerChannel);
         }
 
         #endregion

@@ -116,14 +116,14 @@ namespace QuataTro.Sdi
         {
             base.Read(reader);
 
-            UInt32 tardProducerId = reader.ReadUInt32();
-            UInt16 tardProducerChannel = reader.ReadUInt16();
+            UInt32 producerId = reader.ReadUInt32();
+            UInt16 producerChannel = reader.ReadUInt16();
             UInt16 numEvents = reader.ReadUInt16();
 
             m_SOEs = new SOECell[numEvents];
 
             for (UInt16 i = 0; i < numEvents; i++)
-                m_SOEs[i] = new SOECell(reader, tardProducerId, tardProducerChannel);
+                m_SOEs[i] = new SOECell(reader, producerId, producerChannel);
         }
 
         #endregion

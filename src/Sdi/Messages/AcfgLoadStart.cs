@@ -67,8 +67,7 @@ namespace QuataTro.Sdi
             
             writer.Write(m_MsgMajorRev);
 			writer.Write(m_MsgMinorRev);
-			int common=DownloadingCommonFiles?1:0;
-			writer.Write(common);
+			writer.Write(DownloadingCommonFiles ? 1 : 0);
 			writer.Write(m_HostNameParamOnly.Count);
 			writer.Write(m_HostNameCfgAndParam.Count);
 			for (int i = 0; i < m_HostNameParamOnly.Count; i++)

@@ -53,9 +53,7 @@ namespace QuataTro.Sdi
                 Hdr.Write(writer, isRetry);
             }
 
-            byte byteInitFlags = (byte)m_InitFlags;
-
-            writer.Write(byteInitFlags);
+            writer.Write((byte)m_InitFlags);
                  
         }
 
@@ -65,8 +63,7 @@ namespace QuataTro.Sdi
         /// <param name="reader"></param>
         public override void Read(IBinaryReader reader)
         {
-            byte byteInitFlags = reader.ReadByte();
-            m_InitFlags = (SdiOnlineLoadExecInitFlags)byteInitFlags;
+            m_InitFlags = (SdiOnlineLoadExecInitFlags)reader.ReadByte();
         }
     }
 

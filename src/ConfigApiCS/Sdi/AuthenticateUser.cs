@@ -33,7 +33,7 @@ namespace QuataTro.Sdi.Workstation
 		public override void Write( IBinaryWriter writer, bool isRetry)
 		{
 			// Update the size (size of message) in the header
-			Hdr.MsgSize = (uint)WorkstationSdiHeader.SizeOf + 
+			Hdr.MsgSize = WorkstationSdiHeader.SizeOf + 
 				(uint)Encoding.UTF8.GetByteCount( m_User) + SdiMessage.LpStrLen + 
 				(uint)Encoding.UTF8.GetByteCount( m_EncryptedPassword) + SdiMessage.LpStrLen +
 				(uint)Encoding.UTF8.GetByteCount( m_Domain) + SdiMessage.LpStrLen;
@@ -93,15 +93,14 @@ namespace QuataTro.Sdi.Workstation
 		public override void Write( IBinaryWriter writer, bool isRetry)
 		{
 			//				 header			bool field			string field
-			Hdr.MsgSize = (uint)WorkstationSdiHeader.SizeOf + 1 + 
+			Hdr.MsgSize = WorkstationSdiHeader.SizeOf + 1 + 
 				(uint)( Encoding.UTF8.GetByteCount( m_ErrorMsg) + SdiMessage.LpStrLen);
 
 			// write the header
 			WriteFullHeader( writer, isRetry);
 
 			// write 1 byte for a bool.  1 = true, 0 = false
-			byte b = (byte)( m_Authenticated ? 1 : 0);
-			writer.Write( b);
+			writer.Write( (byte)( m_Authenticated ? 1 : 0));
 
 			writer.WriteLpString( m_ErrorMsg);
 		}
