@@ -51,7 +51,7 @@ namespace QuataTro.Sdi.Workstation
 		}
 
 		//--------------------------------
-		public GetCollectionPathsRply(GetCollectionPathsRqst rqst): base((WorkstationSdiMessage)rqst)
+		public GetCollectionPathsRply(GetCollectionPathsRqst rqst): base(rqst)
 		{			 
 		}
 

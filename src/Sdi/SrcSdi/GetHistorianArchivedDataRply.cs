@@ -53,7 +53,7 @@ namespace QuataTro.Sdi.Workstation
 		/// Contructor 
 		/// </summary>
 		/// <param name="rqst"></param>
-		public GetHistorianArchivedDataRply(GetHistorianArchivedDataRqst rqst): base((WorkstationSdiMessage)rqst)
+		public GetHistorianArchivedDataRply(GetHistorianArchivedDataRqst rqst): base(rqst)
 		{			 
 		}
 

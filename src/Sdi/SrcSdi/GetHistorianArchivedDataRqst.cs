@@ -151,15 +151,15 @@ namespace QuataTro.Sdi.Workstation
 			m_StartTime=new DateTime(reader.ReadInt64());
 
 			
-			int rtlen = reader.ReadInt32();
-			if (rtlen < 0 || (uint)rtlen > Hdr.MsgSize / 4)
-				throw new System.IO.InvalidDataException("Invalid variable count: " + rtlen);
-			for(int i=0;i < rtlen;i++)
+			int varCount = reader.ReadInt32();
+			if (varCount < 0 || (uint)varCount > Hdr.MsgSize / 4)
+				throw new System.IO.InvalidDataException("Invalid variable count: " + varCount);
+			for(int i=0;i < varCount;i++)
 			{   
-				int rlen = reader.ReadInt32();
-				if (rlen < 0 || (uint)rlen > Hdr.MsgSize)
-					throw new System.IO.InvalidDataException("Invalid variable length: " + rlen);
-				m_VariableList.Add(reader.ReadByteArray(rlen));
+				int varLen = reader.ReadInt32();
+				if (varLen < 0 || (uint)varLen > Hdr.MsgSize)
+					throw new System.IO.InvalidDataException("Invalid variable length: " + varLen);
+				m_VariableList.Add(reader.ReadByteArray(varLen));
 			}
 	
 		}

@@ -51,7 +51,7 @@ namespace QuataTro.Sdi.Workstation
 		}
 
 		//--------------------------------
-		public GetHistorianVariableInfoRply(GetHistorianVariableInfoRqst rqst): base((WorkstationSdiMessage)rqst)
+		public GetHistorianVariableInfoRply(GetHistorianVariableInfoRqst rqst): base(rqst)
 		{			 
 		}
 

@@ -163,12 +163,12 @@ namespace QuataTro.Sdi.Workstation
                             case AlarmStatusMsgTypes.AlarmQtyClamped:
                             {
                                 
-                                Hdr.MsgSize = (uint)(WorkstationSdiHeader.SizeOf
+                                Hdr.MsgSize = WorkstationSdiHeader.SizeOf
                                    + 4/*m_Type/m_AlarmStatusMsgType*/
                                    + 4/*m_Parm1*/
                                    +
                                    (uint)(System.Text.Encoding.UTF8.GetByteCount(m_DataMsgstr) + /*m_DataMsgstr*/
-                                           SdiMessage.LpStrLen));
+                                           SdiMessage.LpStrLen);
 
                                 WriteFullHeader(writer, isRetry);
 
@@ -182,11 +182,11 @@ namespace QuataTro.Sdi.Workstation
                             case AlarmStatusMsgTypes.AlarmFileName:
                             {
                                 Hdr.MsgSize = WorkstationSdiHeader.SizeOf +
-                                   (uint)(4/*m_Type/m_AlarmStatusMsgType*/ +
+                                   4/*m_Type/m_AlarmStatusMsgType*/ +
                                    (uint)(System.Text.Encoding.UTF8.GetByteCount(m_DataMsgstr) + /*m_DataMsgstr*/
                                            SdiMessage.LpStrLen) +
                                    (uint)(System.Text.Encoding.UTF8.GetByteCount(m_Parm1str) + /*m_Parm1str*/
-                                           SdiMessage.LpStrLen));
+                                           SdiMessage.LpStrLen);
 
                                 WriteFullHeader(writer, isRetry);
 
@@ -218,9 +218,9 @@ namespace QuataTro.Sdi.Workstation
                 case AlarmMsgTypes.AlarmDetailData:
                 {
                     Hdr.MsgSize = WorkstationSdiHeader.SizeOf +
-                        (uint)(2/*m_Type*/ + 
+                        2/*m_Type*/ + 
                         4/*m_DataMsg.Length*/ +
-                        (uint)m_DataMsg.Length/*m_DataMsg*/);
+                        (uint)m_DataMsg.Length/*m_DataMsg*/;
 
                     WriteFullHeader(writer, isRetry);
                         
@@ -233,9 +233,9 @@ namespace QuataTro.Sdi.Workstation
                 case AlarmMsgTypes.AlarmSummary:
                 {
                     Hdr.MsgSize = WorkstationSdiHeader.SizeOf +
-                        (uint)(2/* m_Type */ + 
+                        2/* m_Type */ + 
                         4/* m_DataMsg.Length*/ +
-                        (uint)m_DataMsg.Length/*m_DataMsg*/);
+                        (uint)m_DataMsg.Length/*m_DataMsg*/;
 
                     WriteFullHeader(writer, isRetry);
                         

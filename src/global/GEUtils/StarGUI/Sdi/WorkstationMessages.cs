@@ -394,8 +394,7 @@ namespace QuataTro.Sdi.Workstation
 				if (m_Data.Length < m_DataUsed)
 				{
 
-					byte[] newData = new byte[m_DataUsed + (10 * bytes.Length)];
-					m_Data = newData;
+					m_Data = new byte[m_DataUsed + (10 * bytes.Length)];
 				}
 			}
 		}
@@ -422,8 +421,7 @@ namespace QuataTro.Sdi.Workstation
 				if (m_Data.Length < m_DataUsed)
 				{
 
-					byte[] newData = new byte[m_DataUsed + (10 * bytes.Length)];
-					m_Data = newData;
+					m_Data = new byte[m_DataUsed + (10 * bytes.Length)];
 				}
 			}
 		}
@@ -480,14 +478,13 @@ namespace QuataTro.Sdi.Workstation
 			// set the header
 			Hdr.MsgSize = WorkstationSdiHeader.SizeOf + 
 				          TimeSpec.NumBytes +
-				          (uint) 4 +
+				          4 +
 				          (uint) m_DataUsed +
-				          (uint)(2 + m_NetMonNameBytes.Length) +
-				          (uint)1;		// 1 boolean for m_NetworkMonitorConnected
+				          SdiMessage.LpStrLen + (uint)m_NetMonNameBytes.Length +
+				          1;		// 1 boolean for m_NetworkMonitorConnected
 
 
-			byte[] tmpBytes = m_WorkstationHeader.GetBytes();
-			tmpBytes.CopyTo(m_HeaderBuffer, 0);
+			m_WorkstationHeader.GetBytes().CopyTo(m_HeaderBuffer, 0);
 			BitConverter.GetBytes(TimeStamp.Seconds).CopyTo(m_HeaderBuffer,16);
 			BitConverter.GetBytes(TimeStamp.Nanoseconds).CopyTo(m_HeaderBuffer,20);
 			BitConverter.GetBytes(m_DataUsed).CopyTo(m_HeaderBuffer,24);
@@ -504,7 +501,7 @@ namespace QuataTro.Sdi.Workstation
 
 			m_NetworkMonitorHostName = reader.ReadLpString();
 
-			if ((long) dataSize > (long) m_SdiHeader.MsgSize - (long) reader.BytesRead)
+			if ((long) dataSize > (long) m_SdiHeader.MsgSize - reader.BytesRead)
 			{
 				throw new System.IO.InvalidDataException("Status data size " + dataSize + " exceeds message size " + m_SdiHeader.MsgSize);
 			}

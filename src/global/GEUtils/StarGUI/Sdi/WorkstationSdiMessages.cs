@@ -239,17 +239,17 @@ namespace QuataTro.Sdi.Workstation
 
 		public override void Read(IBinaryReader reader)
 		{
-			string temp = reader.ReadLpString();
+			string addr = reader.ReadLpString();
 
-			if(temp != null && temp.Length > 0)
+			if(addr != null && addr.Length > 0)
 			{
 				try
 				{
-					Address = IPAddress.Parse(temp);
+					Address = IPAddress.Parse(addr);
 				}
 				catch(Exception ex)
 				{
-					GeTrace.WriteLineIf(GeTrace.TraceError, "Invalid designated talker address " + temp + " Exception:  " + ex.Message);
+					GeTrace.WriteLineIf(GeTrace.TraceError, "Invalid designated talker address " + addr + " Exception:  " + ex.Message);
 				}
 			}
 			DeviceName = reader.ReadLpString();
@@ -276,8 +276,7 @@ namespace QuataTro.Sdi.Workstation
 		{
 			get
 			{
-				IPAddressEx convert = new IPAddressEx(m_FromAddress);
-				return convert.ToString();
+				return new IPAddressEx(m_FromAddress).ToString();
 			}
 		}
 
@@ -307,12 +306,10 @@ namespace QuataTro.Sdi.Workstation
 
 		public uint SizeOf()
 		{
-			uint nBytes =  sizeof(uint) + // from address
+			return sizeof(uint) + // from address
 						   sizeof(ushort) + // length of bytes
 						   (uint) m_MessageBytes.Length + // bytes themselves
-						   (sizeof(uint) * 2);	// time stamp
-						 
-			return nBytes;
+						   TimeSpec.NumBytes;	// time stamp
 		}
 	}
 
@@ -614,7 +611,7 @@ namespace QuataTro.Sdi.Workstation
 		public override void Write(IBinaryWriter writer, bool isRetry)
 		{
 			Hdr.MsgSize = WorkstationSdiHeader.SizeOf + 
-						  (uint) (sizeof(int) + sizeof(bool));
+						  sizeof(int) + sizeof(bool);
 
 			// write the header
 			WriteFullHeader(writer, isRetry);
@@ -739,7 +736,7 @@ namespace QuataTro.Sdi.Workstation
 			// read the length 
 			int length = reader.ReadInt32();
 
-			if (length < 0 || (long) length > (long) m_SdiHeader.MsgSize - (long) reader.BytesRead)
+			if (length < 0 || (long) length > (long) m_SdiHeader.MsgSize - reader.BytesRead)
 			{
 				throw new System.IO.InvalidDataException("Log contents length " + length + " exceeds message size " + m_SdiHeader.MsgSize);
 			}
