@@ -44,7 +44,7 @@ namespace QuataTro.Sdi.Workstation
 		public override void Read(IBinaryReader reader)
 		{
 			int msgSize = reader.ReadInt32();
-			byte[] b = reader.ReadByteArray((int)msgSize);
+			byte[] b = reader.ReadByteArray(msgSize);
 			this.XMLIntercomMsg = Encoding.UTF8.GetString( b, 0, b.Length ); 
 		}
 		#endregion
@@ -87,7 +87,7 @@ namespace QuataTro.Sdi.Workstation
 		public override void Read(IBinaryReader reader)
 		{
 			int msgSize = reader.ReadInt32();
-			byte[] b = reader.ReadByteArray((int)msgSize);
+			byte[] b = reader.ReadByteArray(msgSize);
 			this.XMLIntercomMsg = Encoding.UTF8.GetString( b, 0, b.Length ); 
 		}
 		#endregion

@@ -313,8 +313,7 @@ namespace QuataTro.Sdi.Workstation
 		public override void Write(IBinaryWriter writer, bool isRetry)
 		{
 			byte[] msg = System.Text.Encoding.UTF8.GetBytes( m_Msg );
-			uint msgsiz = (uint)Marshal.SizeOf( m_BytesWritten );
-			Hdr.MsgSize = WorkstationSdiHeader.SizeOf + sizeof(bool) + msgsiz;
+			Hdr.MsgSize = WorkstationSdiHeader.SizeOf + sizeof(bool) + (uint)Marshal.SizeOf( m_BytesWritten );
 			Hdr.MsgSize += (uint)(sizeof(int) + msg.Length);
             WriteFullHeader(writer, isRetry);
 			writer.Write( m_Success );
@@ -516,7 +515,7 @@ namespace QuataTro.Sdi.Workstation
 					{
 						int readSize = (int)Math.Min(fileLen - bytesReceivedTotal, 1024L);
 
-						byte[] fileContents = reader.ReadByteArray((int)readSize);
+						byte[] fileContents = reader.ReadByteArray(readSize);
 						if (savedException == null)
 						{
 							try

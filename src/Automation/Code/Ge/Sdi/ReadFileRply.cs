@@ -85,12 +85,10 @@ namespace QuataTro.Sdi.Classic
 
         public override void Write(IBinaryWriter writer, bool isRetry)
         {
-            UInt32 len = SdiHeader.SizeOf + 2 + FileSize;
-
             // Marshal header
             if (HasSdiHeader)
             {
-                Hdr.MsgSize = (UInt32)len;
+                Hdr.MsgSize = SdiHeader.SizeOf + 2 + FileSize;
                 Hdr.Write(writer, isRetry);
             }
 
@@ -108,7 +106,7 @@ namespace QuataTro.Sdi.Classic
 
             Int64 progMod = fileSize / 100;
 
-            Int64 progOld = progMod;
+            Int64 progNext = progMod;
             if (m_ProgressBar != null)
                 m_ProgressBar.SetRange(0, (Int32)fileSize, 0);
 
@@ -149,12 +147,12 @@ namespace QuataTro.Sdi.Classic
 
                         m_BytesRead += (uint)b.Length;
 
-                        if (m_KeepAlive != null && m_BytesRead > progOld)
+                        if (m_KeepAlive != null && m_BytesRead > progNext)
                             m_KeepAlive.LongOperationKeepAlive();
 
-                        if (m_ProgressBar != null && m_BytesRead > progOld)
+                        if (m_ProgressBar != null && m_BytesRead > progNext)
                         {
-                            progOld += progMod;
+                            progNext += progMod;
                             m_ProgressBar.Value = (int)m_BytesRead;
                         }
                     }

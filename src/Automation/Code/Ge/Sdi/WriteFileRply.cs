@@ -33,12 +33,10 @@ namespace QuataTro.Sdi.Classic
 
         public override void Write(IBinaryWriter writer, bool isRetry)
         {
-            UInt32 len = SdiHeader.SizeOf + 2;
-
             // Marshal header
             if (HasSdiHeader)
             {
-                Hdr.MsgSize = (UInt32)len;
+                Hdr.MsgSize = SdiHeader.SizeOf + 2;
                 Hdr.Write(writer, isRetry);
             }
             writer.Write(Status);

@@ -80,7 +80,7 @@ namespace QuataTro.Sdi.Workstation
 			int byteCount = 4;
 			if (m_UserListName == null)
 				m_UserListName = "";
-			byteCount += Encoding.UTF8.GetByteCount(m_UserListName) + 2;
+			byteCount += Encoding.UTF8.GetByteCount(m_UserListName) + (int)SdiMessage.LpStrLen;
 
 			Hdr.MsgSize = WorkstationSdiHeader.SizeOf + (uint) byteCount;
 

@@ -200,7 +200,7 @@ namespace QuataTro.Sdi.Workstation
 			bufsize += (UInt32) System.Text.Encoding.UTF8.GetByteCount(m_Errormsg);
 			++bufsize;		// For lockstatus
 			
-			return ((UInt32) bufsize);
+			return (bufsize);
 		}
         public byte [] GetBytes()
         {
@@ -343,7 +343,7 @@ namespace QuataTro.Sdi.Workstation
 		{
 			int siz = reader.ReadInt32();
 			// GetFileStatus from FileStatusEx constructor
-			m_FileStatus = new FileStatusEx(reader.ReadByteArray((int) siz));
+			m_FileStatus = new FileStatusEx(reader.ReadByteArray(siz));
 		}	
 	}
 
@@ -399,7 +399,7 @@ namespace QuataTro.Sdi.Workstation
 			// Get FileStatus
 			int siz = reader.ReadInt32();
 			// GetFileStatus from FileStatusEx constructor
-			m_FileStatus = new FileStatusEx(reader.ReadByteArray((int) siz));
+			m_FileStatus = new FileStatusEx(reader.ReadByteArray(siz));
 
 		}
 	}
@@ -441,7 +441,7 @@ namespace QuataTro.Sdi.Workstation
 			int siz = reader.ReadInt32();
 
 			// GetFileStatus from FileStatusEx constructor
-			m_FileStatus = new FileStatusEx(reader.ReadByteArray((int) siz));
+			m_FileStatus = new FileStatusEx(reader.ReadByteArray(siz));
 		}	
 	}
 
@@ -485,7 +485,7 @@ namespace QuataTro.Sdi.Workstation
 			foreach (var varName in m_VarNames) 
             {
 				varNameBytes = Encoding.UTF8.GetBytes(varName);
-				bytes += varNameBytes.Length + 2;
+				bytes += varNameBytes.Length + (int)LpStrLen;
 				varNamesBytes.Add(varNameBytes);
             } 
             
@@ -503,8 +503,7 @@ namespace QuataTro.Sdi.Workstation
         {
 			int numVars = reader.ReadInt32();
 			for (int idx =0; idx < numVars; idx++){
-				var varName = reader.ReadLpString();
-				m_VarNames.Add(varName);
+				m_VarNames.Add(reader.ReadLpString());
 			}
         } 
 		
@@ -568,7 +567,7 @@ namespace QuataTro.Sdi.Workstation
 			foreach (var varName in m_VarNames) 
             {
 				varNameBytes = Encoding.UTF8.GetBytes(varName);
-				bytes += varNameBytes.Length + 2;
+				bytes += varNameBytes.Length + (int)LpStrLen;
 				varNamesBytes.Add(varNameBytes);
             } 
             
@@ -595,12 +594,10 @@ namespace QuataTro.Sdi.Workstation
         {
 			int numVars = reader.ReadInt32();
 			for (int idx =0; idx < numVars; idx++){
-				var varName = reader.ReadLpString();
-				m_VarNames.Add(varName);
+				m_VarNames.Add(reader.ReadLpString());
 			}
 			for (int idx =0; idx < numVars; idx++){
-				var configured = reader.ReadBoolean();
-				m_Configured.Add(configured);
+				m_Configured.Add(reader.ReadBoolean());
 			}
         } 
 		
@@ -647,7 +644,7 @@ namespace QuataTro.Sdi.Workstation
 			foreach (var varName in m_VarNames) 
             {
 				varNameBytes = Encoding.UTF8.GetBytes(varName);
-				bytes += varNameBytes.Length + 2;
+				bytes += varNameBytes.Length + (int)LpStrLen;
 				varNamesBytes.Add(varNameBytes);
             } 
             
@@ -665,8 +662,7 @@ namespace QuataTro.Sdi.Workstation
         {
 			int numVars = reader.ReadInt32();
 			for (int idx =0; idx < numVars; idx++){
-				var varName = reader.ReadLpString();
-				m_VarNames.Add(varName);
+				m_VarNames.Add(reader.ReadLpString());
 			}
         } 
 		
@@ -716,7 +712,7 @@ namespace QuataTro.Sdi.Workstation
 			foreach (var varXml in m_VariablesXml) 
             {
 				varXmlBytes = Encoding.UTF8.GetBytes(varXml);
-				bytes += varXmlBytes.Length + 2;
+				bytes += varXmlBytes.Length + (int)LpStrLen;
 				varsXmlBytes.Add(varXmlBytes);
             } 
             
@@ -734,8 +730,7 @@ namespace QuataTro.Sdi.Workstation
         {
 			int numVars = reader.ReadInt32();
 			for (int idx =0; idx < numVars; idx++){
-				var varXml = reader.ReadLpString();
-				m_VariablesXml.Add(varXml);
+				m_VariablesXml.Add(reader.ReadLpString());
 			}
         } 
     }
@@ -968,7 +963,7 @@ namespace QuataTro.Sdi.Workstation
 			for (int idx = 0; idx < nitems; idx++)
 			{
 				int siz = reader.ReadInt32();
-				m_BrowseItems.Add(new BrowseItem( reader.ReadByteArray((int) siz)));
+				m_BrowseItems.Add(new BrowseItem( reader.ReadByteArray(siz)));
 			}
 		}	
 	}
@@ -1070,8 +1065,8 @@ namespace QuataTro.Sdi.Workstation
 		public override void Read(IBinaryReader reader)
 		{
 			m_Success = reader.ReadBoolean();
-			int nchars = reader.ReadInt32();
-			m_Msg = System.Text.Encoding.UTF8.GetString(reader.ReadByteArray(nchars));
+			int size = reader.ReadInt32();
+			m_Msg = System.Text.Encoding.UTF8.GetString(reader.ReadByteArray(size));
 		}	
 	}
 
