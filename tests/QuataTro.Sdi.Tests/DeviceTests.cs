@@ -42,7 +42,7 @@ namespace QuataTro.Sdi.Tests
             IBinaryReader reader = Wire.Open(bytes, out hdr);
             T msg = make(hdr);
             msg.Read(reader);
-            Assert.Equal((long)hdr.MsgSize, reader.BytesRead);
+            Assert.Equal(hdr.MsgSize, reader.BytesRead);
             return msg;
         }
 

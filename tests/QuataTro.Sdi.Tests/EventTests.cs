@@ -52,7 +52,7 @@ namespace QuataTro.Sdi.Tests
         private static void ReadWhole(SdiMessage msg, IBinaryReader reader)
         {
             msg.Read(reader);
-            Assert.Equal((long)msg.Hdr.MsgSize, reader.BytesRead);
+            Assert.Equal(msg.Hdr.MsgSize, reader.BytesRead);
         }
 
         private static void Time(IBinaryWriter w, uint seconds, int nanoseconds)

@@ -44,7 +44,7 @@ namespace QuataTro.Sdi.Tests
         private static void Receive(SdiMessage msg, IBinaryReader reader)
         {
             msg.Read(reader);
-            Assert.Equal((long)msg.Hdr.MsgSize, reader.BytesRead);
+            Assert.Equal(msg.Hdr.MsgSize, reader.BytesRead);
         }
 
         /// <summary>A workstation message a peer sends: the headers, then the body the test lays out.</summary>

@@ -7,7 +7,7 @@ using QuataTro.Util;
 namespace QuataTro.Sdi.Tests
 {
     /// <summary>
-    /// Sends and receives messages as a caller does (design.md, "Receiving and sending").
+    /// Sends and receives messages as a caller does.
     /// </summary>
     internal static class Wire
     {
