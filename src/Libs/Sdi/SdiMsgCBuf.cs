@@ -138,17 +138,17 @@ namespace QuataTro.Sdi
             foreach (SdiCapBufVar v in m_Vars)
             {
                 size += 4;  // token
-                size += 2 + Encoding.UTF8.GetByteCount(v.Name);	    // lpString 
-                size += 2 + Encoding.UTF8.GetByteCount(v.Description);// lpString
-                size += 2 + Encoding.UTF8.GetByteCount(v.Units);      // LPString
+                size += (int)SdiMessage.LpStrLen + Encoding.UTF8.GetByteCount(v.Name);	    // lpString 
+                size += (int)SdiMessage.LpStrLen + Encoding.UTF8.GetByteCount(v.Description);// lpString
+                size += (int)SdiMessage.LpStrLen + Encoding.UTF8.GetByteCount(v.Units);      // LPString
             }
 
             size += 4;	// token
-            size += 2 + Encoding.UTF8.GetByteCount(TriggerVar.Name);	    // lpString 
-            size += 2 + Encoding.UTF8.GetByteCount(TriggerVar.Description);// lpString
-            size += 2 + Encoding.UTF8.GetByteCount(TriggerVar.Units);      // LPString
-            size += 2 + Encoding.UTF8.GetByteCount(m_FileName);       // lpString
-            size += 2 + Encoding.UTF8.GetByteCount(m_Description);    // lpString
+            size += (int)SdiMessage.LpStrLen + Encoding.UTF8.GetByteCount(TriggerVar.Name);	    // lpString 
+            size += (int)SdiMessage.LpStrLen + Encoding.UTF8.GetByteCount(TriggerVar.Description);// lpString
+            size += (int)SdiMessage.LpStrLen + Encoding.UTF8.GetByteCount(TriggerVar.Units);      // LPString
+            size += (int)SdiMessage.LpStrLen + Encoding.UTF8.GetByteCount(m_FileName);       // lpString
+            size += (int)SdiMessage.LpStrLen + Encoding.UTF8.GetByteCount(m_Description);    // lpString
 
             return 35 + size;
         }
@@ -166,8 +166,7 @@ namespace QuataTro.Sdi
             writer.Write(m_TriggerCondition);
             writer.Write(m_TriggerType);
             writer.Write(m_TriggerPreSamples);
-            ushort nVars = (ushort)m_Vars.Count;
-            writer.Write(nVars);
+            writer.Write((ushort)m_Vars.Count);
             foreach (SdiCapBufVar v in m_Vars)
             {
                 writer.Write(v.Token);
@@ -250,7 +249,7 @@ namespace QuataTro.Sdi
             {
                 if (!isRetry)
                 {
-                    Hdr.MsgSize = (uint)((long)SdiHeader.SizeOf + CapBufCfg.SizeOf());
+                    Hdr.MsgSize = (uint)(SdiHeader.SizeOf + CapBufCfg.SizeOf());
                 }
                 Hdr.Write(writer, isRetry);
             }
@@ -286,7 +285,7 @@ namespace QuataTro.Sdi
             {
                 if (!isRetry)
                 {
-                    Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(CapBufName)+2);
+                    Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(CapBufName)+LpStrLen);
                 }
                 Hdr.Write(writer, isRetry);
             }
@@ -358,7 +357,7 @@ namespace QuataTro.Sdi
             {
                 if (!isRetry)
                 {
-                    Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(CapBufName) + 2);
+                    Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(CapBufName) + LpStrLen);
                 }
                 Hdr.Write(writer, isRetry);
             }
@@ -420,7 +419,7 @@ namespace QuataTro.Sdi
             {
                 if (!isRetry)
                 {
-                    Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(CapBufName) + 2);
+                    Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(CapBufName) + LpStrLen);
                 }
                 Hdr.Write(writer, isRetry);
             }
@@ -482,7 +481,7 @@ namespace QuataTro.Sdi
             {
                 if (!isRetry)
                 {
-                    Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(CapBufName) + 2);
+                    Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(CapBufName) + LpStrLen);
                 }
                 Hdr.Write(writer, isRetry);
             }

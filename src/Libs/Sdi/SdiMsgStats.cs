@@ -43,15 +43,15 @@ namespace QuataTro.Sdi
         internal static byte[] GetBytes(SdiDisagreementInfo[] list)
         {
             MemoryStream stream = new MemoryStream();
-            BinaryWriter LM_Binary = new BinaryWriter(stream);
-            foreach (SdiDisagreementInfo LM_Disagreement in list)
+            BinaryWriter dataWriter = new BinaryWriter(stream);
+            foreach (SdiDisagreementInfo disagreement in list)
             {
-                TimeSpec time = new TimeSpec(LM_Disagreement.TimeStamp);
-                LM_Binary.Write(time.Seconds);
-                LM_Binary.Write(time.Nanoseconds);
-                LM_Binary.Write(LM_Disagreement.Token);
-                LM_Binary.Write(LM_Disagreement.Value);
-                LM_Binary.Write(LM_Disagreement.Median);
+                TimeSpec time = new TimeSpec(disagreement.TimeStamp);
+                dataWriter.Write(time.Seconds);
+                dataWriter.Write(time.Nanoseconds);
+                dataWriter.Write(disagreement.Token);
+                dataWriter.Write(disagreement.Value);
+                dataWriter.Write(disagreement.Median);
             }
             return stream.ToArray();
         }
@@ -134,28 +134,28 @@ namespace QuataTro.Sdi
             if (dataLength < 0 || dataLength > int.MaxValue)
                 throw new InvalidDataException("Message size does not match the payload.");
             m_Data = reader.ReadByteArray((int)dataLength);
-            BinaryReader LM_Binary = new System.IO.BinaryReader(new MemoryStream(m_Data));
+            BinaryReader dataReader = new System.IO.BinaryReader(new MemoryStream(m_Data));
             TimeSpec time = new TimeSpec();
-            while (LM_Binary.BaseStream.Position != LM_Binary.BaseStream.Length)
+            while (dataReader.BaseStream.Position != dataReader.BaseStream.Length)
             {
-                SdiDisagreementInfo LM_Disagreement = new SdiDisagreementInfo();
+                SdiDisagreementInfo disagreement = new SdiDisagreementInfo();
 
                 try
                 {
-                    time.Seconds = LM_Binary.ReadUInt32();
-                    time.Nanoseconds = LM_Binary.ReadInt32();
-                    LM_Disagreement.TimeStamp = time.ToUTCDateTime();
+                    time.Seconds = dataReader.ReadUInt32();
+                    time.Nanoseconds = dataReader.ReadInt32();
+                    disagreement.TimeStamp = time.ToUTCDateTime();
 
-                    LM_Disagreement.Token = LM_Binary.ReadUInt32();
-                    LM_Disagreement.Value = LM_Binary.ReadDouble();
-                    LM_Disagreement.Median = LM_Binary.ReadDouble();
+                    disagreement.Token = dataReader.ReadUInt32();
+                    disagreement.Value = dataReader.ReadDouble();
+                    disagreement.Median = dataReader.ReadDouble();
                 }
                 catch (EndOfStreamException)
                 { 
                     break;
                 }
 
-                disagreementList.Add(LM_Disagreement);
+                disagreementList.Add(disagreement);
             }
 
             mDisagreementList = (SdiDisagreementInfo[])disagreementList.ToArray(typeof(SdiDisagreementInfo));
@@ -240,28 +240,28 @@ namespace QuataTro.Sdi
             if (dataLength < 0 || dataLength > int.MaxValue)
                 throw new InvalidDataException("Message size does not match the payload.");
             m_Data = reader.ReadByteArray((int)dataLength);
-            BinaryReader LM_Binary = new System.IO.BinaryReader(new MemoryStream(m_Data));
+            BinaryReader dataReader = new System.IO.BinaryReader(new MemoryStream(m_Data));
             TimeSpec time = new TimeSpec();
-            while (LM_Binary.BaseStream.Position != LM_Binary.BaseStream.Length)
+            while (dataReader.BaseStream.Position != dataReader.BaseStream.Length)
             {
-                SdiDisagreementInfo LM_Disagreement = new SdiDisagreementInfo();
+                SdiDisagreementInfo disagreement = new SdiDisagreementInfo();
 
                 try
                 {
-                    time.Seconds = LM_Binary.ReadUInt32();
-                    time.Nanoseconds = LM_Binary.ReadInt32();
-                    LM_Disagreement.TimeStamp = time.ToUTCDateTime();
+                    time.Seconds = dataReader.ReadUInt32();
+                    time.Nanoseconds = dataReader.ReadInt32();
+                    disagreement.TimeStamp = time.ToUTCDateTime();
 
-                    LM_Disagreement.Token = LM_Binary.ReadUInt32();
-                    LM_Disagreement.Value = LM_Binary.ReadDouble();
-                    LM_Disagreement.Median = LM_Binary.ReadDouble();
+                    disagreement.Token = dataReader.ReadUInt32();
+                    disagreement.Value = dataReader.ReadDouble();
+                    disagreement.Median = dataReader.ReadDouble();
                 }
                 catch (EndOfStreamException)
                 {
                     break;
                 }
 
-                disagreementList.Add(LM_Disagreement);
+                disagreementList.Add(disagreement);
             }
 
             mDisagreementList = (SdiDisagreementInfo[])disagreementList.ToArray(typeof(SdiDisagreementInfo));
@@ -346,28 +346,28 @@ namespace QuataTro.Sdi
             if (dataLength < 0 || dataLength > int.MaxValue)
                 throw new InvalidDataException("Message size does not match the payload.");
             m_Data = reader.ReadByteArray((int)dataLength);
-            BinaryReader LM_Binary = new System.IO.BinaryReader(new MemoryStream(m_Data));
+            BinaryReader dataReader = new System.IO.BinaryReader(new MemoryStream(m_Data));
             TimeSpec time = new TimeSpec();
-            while (LM_Binary.BaseStream.Position != LM_Binary.BaseStream.Length)
+            while (dataReader.BaseStream.Position != dataReader.BaseStream.Length)
             {
-                SdiDisagreementInfo LM_Disagreement = new SdiDisagreementInfo();
+                SdiDisagreementInfo disagreement = new SdiDisagreementInfo();
 
                 try
                 {
-                    time.Seconds = LM_Binary.ReadUInt32();
-                    time.Nanoseconds = LM_Binary.ReadInt32();
-                    LM_Disagreement.TimeStamp = time.ToUTCDateTime();
+                    time.Seconds = dataReader.ReadUInt32();
+                    time.Nanoseconds = dataReader.ReadInt32();
+                    disagreement.TimeStamp = time.ToUTCDateTime();
 
-                    LM_Disagreement.Token = LM_Binary.ReadUInt32();
-                    LM_Disagreement.Value = LM_Binary.ReadDouble();
-                    LM_Disagreement.Median = LM_Binary.ReadDouble();
+                    disagreement.Token = dataReader.ReadUInt32();
+                    disagreement.Value = dataReader.ReadDouble();
+                    disagreement.Median = dataReader.ReadDouble();
                 }
                 catch (EndOfStreamException)
                 {
                     break;
                 }
 
-                disagreementList.Add(LM_Disagreement);
+                disagreementList.Add(disagreement);
             }
 
             mDisagreementList = (SdiDisagreementInfo[])disagreementList.ToArray(typeof(SdiDisagreementInfo));
@@ -452,28 +452,28 @@ namespace QuataTro.Sdi
             if (dataLength < 0 || dataLength > int.MaxValue)
                 throw new InvalidDataException("Message size does not match the payload.");
             m_Data = reader.ReadByteArray((int)dataLength);
-            BinaryReader LM_Binary = new System.IO.BinaryReader(new MemoryStream(m_Data));
+            BinaryReader dataReader = new System.IO.BinaryReader(new MemoryStream(m_Data));
             TimeSpec time = new TimeSpec();
-            while (LM_Binary.BaseStream.Position != LM_Binary.BaseStream.Length)
+            while (dataReader.BaseStream.Position != dataReader.BaseStream.Length)
             {
-                SdiDisagreementInfo LM_Disagreement = new SdiDisagreementInfo();
+                SdiDisagreementInfo disagreement = new SdiDisagreementInfo();
 
                 try
                 {
-                    time.Seconds = LM_Binary.ReadUInt32();
-                    time.Nanoseconds = LM_Binary.ReadInt32();
-                    LM_Disagreement.TimeStamp = time.ToUTCDateTime();
+                    time.Seconds = dataReader.ReadUInt32();
+                    time.Nanoseconds = dataReader.ReadInt32();
+                    disagreement.TimeStamp = time.ToUTCDateTime();
 
-                    LM_Disagreement.Token = LM_Binary.ReadUInt32();
-                    LM_Disagreement.Value = LM_Binary.ReadDouble();
-                    LM_Disagreement.Median = LM_Binary.ReadDouble();
+                    disagreement.Token = dataReader.ReadUInt32();
+                    disagreement.Value = dataReader.ReadDouble();
+                    disagreement.Median = dataReader.ReadDouble();
                 }
                 catch (EndOfStreamException)
                 {
                     break;
                 }
 
-                disagreementList.Add(LM_Disagreement);
+                disagreementList.Add(disagreement);
             }
 
             mDisagreementList = (SdiDisagreementInfo[])disagreementList.ToArray(typeof(SdiDisagreementInfo));

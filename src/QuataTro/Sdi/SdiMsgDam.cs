@@ -297,8 +297,7 @@ namespace QuataTro.Sdi
             writer.Write(NumVars);
             for (int i=0;i < NumTokens;i++)
             {
-                uint var = GetToken(i);
-                writer.Write(var);
+                writer.Write(GetToken(i));
             }
         }// end Write()
         override public void Read(IBinaryReader reader)
@@ -317,11 +316,9 @@ namespace QuataTro.Sdi
             uint tokenBlockSize = Hdr.MsgSize - (SdiHeader.SizeOf + 8);
             tokenBlockSize /= sizeof(uint);
             m_Tokens = new ArrayList();
-            uint token = 0;
             for (int i=0;i < tokenBlockSize;i++)
             {
-                token = reader.ReadUInt32();
-                m_Tokens.Add(token);
+                m_Tokens.Add(reader.ReadUInt32());
             }
         }// end Read()
     }
@@ -585,7 +582,7 @@ namespace QuataTro.Sdi
 
         // Byte array containing all the values for all the vars in the list.
         // The time stamp is the first value in this array.
-        protected byte[] m_Data = new byte[8];
+        protected byte[] m_Data = new byte[TimeSpec.NumBytes];
 
         public DamVarListDataMsg(SdiHeader hdr)
             : base(hdr)
@@ -707,8 +704,7 @@ namespace QuataTro.Sdi
             }
             int numQualityBytes = HasAttributes ?
                 NumQualityBytesPerVar : 0;
-            Var var = new Var(dt, numQualityBytes, Data, msgOffset);
-            return var;
+            return new Var(dt, numQualityBytes, Data, msgOffset);
         } // end GetVar() [overloaded]
     } // end DamVarListData
 
@@ -760,7 +756,7 @@ namespace QuataTro.Sdi
         public void AddVar(string varName)
         {
             m_VarNames.Add(varName);
-            Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(varName) + 2);
+            Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(varName) + LpStrLen);
         }
         public string GetVarName(int index)
         {
@@ -781,7 +777,7 @@ namespace QuataTro.Sdi
                 Hdr.MsgSize = SdiHeader.SizeOf + 12;
                 foreach (string name in m_VarNames)
                 {
-                    Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(name) + 2);
+                    Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(name) + LpStrLen);
                 }
                 Hdr.Write(writer, isRetry);
             }
@@ -792,8 +788,7 @@ namespace QuataTro.Sdi
             writer.Write(NumVars);
             for (int i = 0; i < NumVars; i++)
             {
-                string var = GetVarName(i);
-                writer.WriteLpString(var);
+                writer.WriteLpString(GetVarName(i));
             }
         }// end Write()
         override public void Read(IBinaryReader reader)
@@ -810,11 +805,9 @@ namespace QuataTro.Sdi
                 throw new InvalidDataException("Negative var count.");
             }
             m_VarNames = new ArrayList();
-            string varname = "";
             for (int i = 0; i < numVars; i++)
             {
-                varname = reader.ReadLpString();
-                m_VarNames.Add(varname);
+                m_VarNames.Add(reader.ReadLpString());
             }
         }// end Read()
     }
@@ -914,7 +907,7 @@ namespace QuataTro.Sdi
                 get
                 {
                     if( Enum.IsDefined(typeof(DataType.Types),
-                        (int)DataTypeByte) )
+                        DataTypeByte) )
                     {
                         return (DataType)(DataType.Types)DataTypeByte;
                     }
@@ -1029,7 +1022,7 @@ namespace QuataTro.Sdi
 
         // Byte array containing all the values for all the vars in the list.
         // The time stamp is the first value in this array.
-        protected byte[] m_Data = new byte[8];
+        protected byte[] m_Data = new byte[TimeSpec.NumBytes];
 
         public DamEgdListDataMsg(SdiHeader hdr)
             : base(hdr)
@@ -1190,8 +1183,7 @@ namespace QuataTro.Sdi
             {
                 return null;
             }
-            Var var = new Var(m_Data, msgOffset);
-            return var;
+            return new Var(m_Data, msgOffset);
         } // end GetVar() [overloaded]
     } // end DamEGDListData
 
@@ -1296,7 +1288,7 @@ namespace QuataTro.Sdi
         public void AddVar(string varName)
         {
             m_VarNames.Add(varName);
-            Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(varName) + 2);
+            Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(varName) + LpStrLen);
         }
         public string GetVarName(int index)
         {
@@ -1314,7 +1306,7 @@ namespace QuataTro.Sdi
                 Hdr.MsgSize = SdiHeader.SizeOf + 10;
                 foreach (string name in m_VarNames)
                 {
-                    Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(name) + 2);
+                    Hdr.MsgSize += (uint)(Encoding.UTF8.GetByteCount(name) + LpStrLen);
                 }
                 Hdr.Write(writer, isRetry);
             }
@@ -1324,8 +1316,7 @@ namespace QuataTro.Sdi
             writer.Write(NumVars);
             for (int i = 0; i < NumVars; i++)
             {
-                string var = GetVarName(i);
-                writer.WriteLpString(var);
+                writer.WriteLpString(GetVarName(i));
             }
         }// end Write()
         override public void Read(IBinaryReader reader)
@@ -1338,11 +1329,9 @@ namespace QuataTro.Sdi
                 throw new InvalidDataException("Negative var count.");
             }
             m_VarNames = new ArrayList();
-            string varname = "";
             for (int i = 0; i < numVars; i++)
             {
-                varname = reader.ReadLpString();
-                m_VarNames.Add(varname);
+                m_VarNames.Add(reader.ReadLpString());
             }
         }// end Read()
     }

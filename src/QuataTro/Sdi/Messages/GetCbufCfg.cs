@@ -43,10 +43,10 @@ namespace QuataTro.Sdi
                 {
                     byteCount += (uint)
                         (System.Text.Encoding.UTF8.GetByteCount(cbufName) +
-                            2);                    
+                            LpStrLen);                    
                 }
-                Hdr.MsgSize = (uint)(QuataTro.Sdi.SdiHeader.SizeOf + 
-                    byteCount);
+                Hdr.MsgSize = QuataTro.Sdi.SdiHeader.SizeOf + 
+                    byteCount;
                 Hdr.Write(writer, isRetry);
             }
             writer.Write(m_CapBufNames.Count);
@@ -104,7 +104,7 @@ namespace QuataTro.Sdi
             {
                 if (!isRetry)
                     Hdr.MsgSize +=
-                        (uint)(Encoding.UTF8.GetByteCount(CapBufName) + 2);
+                        (uint)(Encoding.UTF8.GetByteCount(CapBufName) + LpStrLen);
                 Hdr.Write(writer, isRetry);
             }
 
