@@ -142,14 +142,14 @@ namespace QuataTro.Sdi.Workstation
 			m_UseChgDetect=reader.ReadBoolean();
 			m_UseListTimeStamp=reader.ReadBoolean();
 			UInt32 varReplyMaskSize = reader.ReadUInt32();
-			if ((long)varReplyMaskSize > (long)m_SdiHeader.MsgSize - (long)reader.BytesRead)
+			if ((long)varReplyMaskSize > (long)m_SdiHeader.MsgSize - reader.BytesRead)
 				throw new System.IO.InvalidDataException("Mask size exceeds message size.");
 			if(varReplyMaskSize>0)
 				m_ChgDetectMask = reader.ReadByteArray((int)varReplyMaskSize);
 			else
 				m_ChgDetectMask = new byte[0];
 			UInt32 varDataSize = reader.ReadUInt32();
-			if ((long)varDataSize > (long)m_SdiHeader.MsgSize - (long)reader.BytesRead)
+			if ((long)varDataSize > (long)m_SdiHeader.MsgSize - reader.BytesRead)
 				throw new System.IO.InvalidDataException("Data size exceeds message size.");
 			m_Data = reader.ReadByteArray((int)varDataSize);
 

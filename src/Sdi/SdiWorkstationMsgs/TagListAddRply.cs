@@ -120,7 +120,7 @@ public override void Write(IBinaryWriter writer,bool isRetry)
 		extra=2;
 
 	// Message payload size plus header size
-	Hdr.MsgSize = (uint)(WorkstationSdiHeader.SizeOf + Convert.ToUInt32(sizeof(UInt32))+Convert.ToUInt32(sizeof(UInt32))  + 
+	Hdr.MsgSize = (uint)(WorkstationSdiHeader.SizeOf + sizeof(UInt32)+sizeof(UInt32)  + 
 		numBindings*bindingSize+extra);
 	
 	// Write the header information (with type cast).
@@ -194,14 +194,13 @@ public override void Read(IBinaryReader reader)
 		m_UseListTimeStamp = reader.ReadBoolean();
 	}
 	int numVars = reader.ReadInt32();
-	if (numVars < 0 || (long)numVars * 16 > (long)m_SdiHeader.MsgSize - (long)reader.BytesRead)
+	if (numVars < 0 || (long)numVars * 16 > (long)m_SdiHeader.MsgSize - reader.BytesRead)
 		throw new System.IO.InvalidDataException("Variable count exceeds message size.");
 
 	for(int i=0;i<numVars;i++)
 	{
 		// Read the Type and the Array Length of the variable
-		int dataType = reader.ReadInt32();
-		DataType dt = (DataType) dataType;
+		DataType dt = (DataType) reader.ReadInt32();
 		int arrayLength = reader.ReadInt32();
 		TagListVarBinding.BindingFlags flags = (TagListVarBinding.BindingFlags)reader.ReadUInt32();
 		int voffset=reader.ReadInt32();

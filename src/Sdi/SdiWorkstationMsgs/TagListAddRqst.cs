@@ -169,7 +169,7 @@ namespace QuataTro.Sdi.Workstation
 			int varLength=0;
 
 			// Calculate the size of this message payload.
-			varLength += System.Text.Encoding.UTF8.GetByteCount(DeviceName) + 2;// LpString
+			varLength += System.Text.Encoding.UTF8.GetByteCount(DeviceName) + (int)SdiMessage.LpStrLen;// LpString
 
 			varLength	+= 4; // Size of Period
 
@@ -183,12 +183,12 @@ namespace QuataTro.Sdi.Workstation
 			// Each variable consists of a Name (LpString).
 			foreach (string varName in this.VarNames) 
 			{   
-				varLength   += System.Text.Encoding.UTF8.GetByteCount(varName) + 2;
+				varLength   += System.Text.Encoding.UTF8.GetByteCount(varName) + (int)SdiMessage.LpStrLen;
 			}
 
 			if(m_UserListName==null) m_UserListName= "";
 
-			varLength	+= System.Text.Encoding.UTF8.GetByteCount(m_UserListName) + 2;
+			varLength	+= System.Text.Encoding.UTF8.GetByteCount(m_UserListName) + (int)SdiMessage.LpStrLen;
 
 
 			// Message payload size plus header size
@@ -239,12 +239,11 @@ namespace QuataTro.Sdi.Workstation
 			ReadExtraHeaderElements(reader);
 
 			UInt32 count = reader.ReadUInt32();
-			if ((long)count * (long)SdiMessage.LpStrLen > (long)m_SdiHeader.MsgSize - (long)reader.BytesRead)
+			if ((long)count * (long)SdiMessage.LpStrLen > (long)m_SdiHeader.MsgSize - reader.BytesRead)
 				throw new System.IO.InvalidDataException("Variable count exceeds message size.");
 			for(UInt32 i=0;i<count;++i)
 			{
-				string name = reader.ReadLpString();
-				VarNames.Add(name);
+				VarNames.Add(reader.ReadLpString());
 			}
 			if (m_SdiHeader.MsgSize > reader.BytesRead)
 			{

@@ -240,7 +240,7 @@ namespace QuataTro.Sdi.Workstation
 			varDataSize=0;
 			if(m_Data!=null) 
 				varDataSize=(UInt32)m_Data.LongLength;
-			Hdr.MsgSize = (UInt32)(WorkstationSdiHeader.SizeOf + TimeSpec.NumBytes + sizeof(UInt32) + varDataSize);
+			Hdr.MsgSize = WorkstationSdiHeader.SizeOf + TimeSpec.NumBytes + sizeof(UInt32) + varDataSize;
 
 			byte[] bytes = m_WorkstationHeader.GetBytes();
 			bytes.CopyTo(m_HeaderBuffer,0);
@@ -263,7 +263,7 @@ namespace QuataTro.Sdi.Workstation
 			m_TimeStamp.Nanoseconds = reader.ReadInt32(); 
 
 			UInt32 varDataSize = reader.ReadUInt32();
-			if ((long)varDataSize > (long)m_SdiHeader.MsgSize - (long)reader.BytesRead)
+			if ((long)varDataSize > (long)m_SdiHeader.MsgSize - reader.BytesRead)
 				throw new System.IO.InvalidDataException("Data size exceeds message size.");
 			m_Data = reader.ReadByteArray((int)varDataSize);
 

@@ -115,8 +115,7 @@ public override void Write(IBinaryWriter writer, bool isRetry)
 	// Write the header information (with type cast).
 	WriteFullHeader(writer, isRetry);
 
-	byte bct = (byte)((ListExisted==false)?0:1);
-	writer.Write(bct);
+	writer.Write((byte)((ListExisted==false)?0:1));
 } // Write
 
 //-----------------------------------------------------------	
@@ -127,8 +126,8 @@ public override void Write(IBinaryWriter writer, bool isRetry)
 //-----------------------------------------------------------	
 public override void Read(IBinaryReader reader)
 {
-	byte bct = reader.ReadByte();
-	ListExisted = ((bct & 0x01)==0) ? false: true;
+	byte listExistedByte = reader.ReadByte();
+	ListExisted = ((listExistedByte & 0x01)==0) ? false: true;
 } // Read
 
 }// class TagListDeleteRply				

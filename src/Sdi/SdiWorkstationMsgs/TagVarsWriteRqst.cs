@@ -256,9 +256,7 @@ public override void Write(IBinaryWriter writer, bool isRetry)
 		writer.Write((UInt32)binding.Flags); 
 		
 		// Write its value
-		TagListVar value = GetVar(i);
-		byte[] value_bytes = value.RawMsgData;
-		writer.Write(value_bytes);
+		writer.Write(GetVar(i).RawMsgData);
 	}
 	
 	writer.Write(m_LogSetValueWrites);
@@ -282,7 +280,7 @@ public override void Read(IBinaryReader reader)
 	m_TimeStamp.Nanoseconds = reader.ReadInt32(); 
 
 	int numVars = reader.ReadInt32();
-	if (numVars < 0 || (long)numVars * ((long)SdiMessage.LpStrLen + 3 * 4) > (long)m_SdiHeader.MsgSize - (long)reader.BytesRead)
+	if (numVars < 0 || (long)numVars * ((long)SdiMessage.LpStrLen + 3 * 4) > (long)m_SdiHeader.MsgSize - reader.BytesRead)
 		throw new System.IO.InvalidDataException("Variable count exceeds message size.");
 	for(int i=0;i<numVars;i++)
 	{
@@ -290,15 +288,13 @@ public override void Read(IBinaryReader reader)
 		string varName = reader.ReadLpString();
 
 		// Read the Type, ArrayLength, and Flags of the variable
-		int itemp;
-		itemp = reader.ReadInt32();
-		DataType dt = (DataType) itemp;
+		DataType dt = (DataType) reader.ReadInt32();
 		int arrayLength = reader.ReadInt32();
-		UInt32 utemp = reader.ReadUInt32();
+		UInt32 flags = reader.ReadUInt32();
 		
 		// Read its value
 		int msgBytes = TagListVar.TotalMsgBytes(dt,arrayLength,true);
-		if (msgBytes < 0 || (long)msgBytes > (long)m_SdiHeader.MsgSize - (long)reader.BytesRead)
+		if (msgBytes < 0 || (long)msgBytes > (long)m_SdiHeader.MsgSize - reader.BytesRead)
 			throw new System.IO.InvalidDataException("Variable size exceeds message size.");
 		byte[] value_bytes = reader.ReadByteArray(msgBytes);
 		// The TagListVar will copy the raw bytes in its own buffer.
@@ -401,8 +397,7 @@ public Status GetStatus(int idx)
 {
 	if(idx<0   || idx>=this.NumVars)
 		return null;
-	Status varStatus = (Status)(m_StatusArray[idx]);
-	return varStatus;
+	return (Status)(m_StatusArray[idx]);
 }
 //-----------------------------------------------------------
 /// <summary>
@@ -444,8 +439,7 @@ public override void Write(IBinaryWriter writer, bool isRetry)
 	for(int i=0;i<NumVars;i++)
 	{
 		Status status = GetStatus(i);
-		byte istatus = (byte)((status.OK==true)?1:0);
-		writer.Write(istatus);
+		writer.Write((byte)((status.OK==true)?1:0));
 		writer.WriteLpString(status.ErrorText);
 		writer.Write(status.ErrorCode);
 	}
@@ -462,14 +456,14 @@ public override void Read(IBinaryReader reader)
 	m_StatusArray.Clear();
 
 	int numVars = reader.ReadInt32();	 
-	if (numVars < 0 || (long)numVars * (1 + (long)SdiMessage.LpStrLen + 4) > (long)m_SdiHeader.MsgSize - (long)reader.BytesRead)
+	if (numVars < 0 || (long)numVars * (1 + (long)SdiMessage.LpStrLen + 4) > (long)m_SdiHeader.MsgSize - reader.BytesRead)
 		throw new System.IO.InvalidDataException("Status count exceeds message size.");
 	for(int i=0;i<numVars;i++)
 	{
 		Status varStatus=GetStatus(i);
 			
-		byte itemp = reader.ReadByte();
-		bool wroteOk = ((itemp & 0x01)==1) ? true: false;
+		byte statusByte = reader.ReadByte();
+		bool wroteOk = ((statusByte & 0x01)==1) ? true: false;
 		string errorString = reader.ReadLpString();
 		UInt32 errorCode = reader.ReadUInt32();
 		

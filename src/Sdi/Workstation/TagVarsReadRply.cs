@@ -273,8 +273,7 @@ namespace QuataTro.Sdi.Workstation
 					return;
 				}
 				
-				byte[] tmpBytes = BitConverter.GetBytes(value);
-				Buffer.BlockCopy( tmpBytes, 0, m_Data, offsetOfQuality, TagListVar.NumQualityBytes );
+				Buffer.BlockCopy( BitConverter.GetBytes(value), 0, m_Data, offsetOfQuality, TagListVar.NumQualityBytes );
 			}
 		}
 
@@ -424,8 +423,7 @@ namespace QuataTro.Sdi.Workstation
 				return false;
 			}
 			byte[] bytes;
-			Type tmpType = val.GetType();
-			if (tmpType == typeof(System.Byte[]))
+			if (val.GetType() == typeof(System.Byte[]))
 			{
 				bytes = (byte[]) val;
 			}
@@ -435,8 +433,7 @@ namespace QuataTro.Sdi.Workstation
 			}
 			if( bytes == null && DataType == DataType.STRING )
 			{
-				byte[] tmpArray0Byte = new byte[1];
-				bytes = tmpArray0Byte;
+				bytes = new byte[1];
 			}
 			if( bytes == null )
 			{
@@ -540,7 +537,7 @@ namespace QuataTro.Sdi.Workstation
 			this.Init();
 		}
 
-		public TagVarsReadRply( TagVarsReadRqst rqst ) : base ( (WorkstationSdiMessage) rqst )
+		public TagVarsReadRply( TagVarsReadRqst rqst ) : base ( rqst )
 		{
 			this.Init();
 		}
@@ -554,13 +551,13 @@ namespace QuataTro.Sdi.Workstation
 
 		public TagListVarBinding AddVar( DataType dataType, int arrayLength, bool writable )
 		{
-			TagListVarBinding tmp = new TagListVarBinding( dataType, arrayLength,
+			TagListVarBinding binding = new TagListVarBinding( dataType, arrayLength,
 				writable ? TagListVarBinding.BindingFlags.Writable : TagListVarBinding.BindingFlags.None );
-			tmp.Offset = this.m_NextVarOffset;
+			binding.Offset = this.m_NextVarOffset;
 			int totalMsgBytes = TagListVar.TotalMsgBytes( dataType, arrayLength, this.m_UseListTimeStamp );
 			this.m_NextVarOffset += totalMsgBytes;
-			this.m_VarBindings.Add( tmp );
-			return tmp;
+			this.m_VarBindings.Add( binding );
+			return binding;
 		}
 
 		public void AllocateDataBuffer()
@@ -705,11 +702,10 @@ namespace QuataTro.Sdi.Workstation
 			int numVars = reader.ReadInt32();
 			for( int i = 0; i < numVars; i++ )
 			{
-				int tmpType = reader.ReadInt32();
-				DataType tmpDT = (DataType) tmpType;
+				DataType dataType = (DataType) reader.ReadInt32();
 				int arrayLength = reader.ReadInt32();
 				TagListVarBinding.BindingFlags bf = (TagListVarBinding.BindingFlags) reader.ReadUInt32();
-				this.AddVar( tmpDT, arrayLength, 0 != ( ( bf & TagListVarBinding.BindingFlags.Writable ) != 0 ? 1 : 0 ) );
+				this.AddVar( dataType, arrayLength, ( bf & TagListVarBinding.BindingFlags.Writable ) != 0 );
 			}
 
 			m_TimeStamp.Seconds = reader.ReadUInt32();

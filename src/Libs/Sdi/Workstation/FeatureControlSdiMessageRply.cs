@@ -15,7 +15,7 @@ namespace QuataTro.Sdi.Workstation
 		{
 		}
 
-		public FeatureControlSdiMessageRply( FeatureControlSdiMessageRqst rqst ) : base ( (WorkstationSdiMessage) rqst )
+		public FeatureControlSdiMessageRply( FeatureControlSdiMessageRqst rqst ) : base ( rqst )
 		{
 		}
 
@@ -59,10 +59,10 @@ namespace QuataTro.Sdi.Workstation
 		}
 		public override void Read( IBinaryReader reader )
 		{
-			string temp = reader.ReadLpString();
-			if (temp != null)
+			string errorLevelName = reader.ReadLpString();
+			if (errorLevelName != null)
 				try {
-					this.SuccessOfControlRequest = ((WorkstationStErrorLevel) Enum.Parse(typeof(WorkstationStErrorLevel), temp, true));
+					this.SuccessOfControlRequest = ((WorkstationStErrorLevel) Enum.Parse(typeof(WorkstationStErrorLevel), errorLevelName, true));
 				} 
 				catch { }
 			

@@ -61,19 +61,19 @@ namespace QuataTro.Sdi.Workstation
 		}
 		public override void Read(IBinaryReader reader)
 		{
-			string tagType = reader.ReadLpString();
+			string featureTypeName = reader.ReadLpString();
 			try 
 			{ 
-				this.FeatureType = ((FeatureType) Enum.Parse(typeof(FeatureType), tagType, true));
+				this.FeatureType = ((FeatureType) Enum.Parse(typeof(FeatureType), featureTypeName, true));
 			} 
 			catch { }
 
 			this.SubFeatureName = reader.ReadLpString();
 
-			string tagVarRd = reader.ReadLpString();
+			string actionTypeName = reader.ReadLpString();
 			try 
 			{ 
-				this.ActionType = ((WorkstationStFeatureControlAction) Enum.Parse(typeof(WorkstationStFeatureControlAction), tagVarRd, true ));
+				this.ActionType = ((WorkstationStFeatureControlAction) Enum.Parse(typeof(WorkstationStFeatureControlAction), actionTypeName, true ));
 			} 
 			catch { }
 

@@ -16,7 +16,7 @@ namespace QuataTro.Sdi.Workstation
 		{
 		}
 
-		public GetFeaturesAdditionalErrorsStatusRply( GetFeaturesAdditionalErrorsStatusRqst rqst ) : base ( (WorkstationSdiMessage) rqst )
+		public GetFeaturesAdditionalErrorsStatusRply( GetFeaturesAdditionalErrorsStatusRqst rqst ) : base ( rqst )
 		{
 		}
 		
@@ -35,7 +35,7 @@ namespace QuataTro.Sdi.Workstation
 
 		public override void Write( IBinaryWriter writer, bool isRetry )
 		{
-			Hdr.MsgSize = (uint) ( WorkstationSdiHeader.SizeOf );
+			Hdr.MsgSize = WorkstationSdiHeader.SizeOf;
 			if( m_WorkstationIntercomMessage == null )
 			{
 				m_WorkstationIntercomMessage = "";
@@ -45,8 +45,7 @@ namespace QuataTro.Sdi.Workstation
 			this.WriteFullHeader( writer, isRetry );
 			writer.Write( System.Text.Encoding.UTF8.GetByteCount(m_WorkstationIntercomMessage) );
 
-			var byteArray = System.Text.Encoding.UTF8.GetBytes( m_WorkstationIntercomMessage );
-			writer.Write(byteArray);
+			writer.Write(System.Text.Encoding.UTF8.GetBytes( m_WorkstationIntercomMessage ));
 		}
 		public override void Read( IBinaryReader reader )
 		{

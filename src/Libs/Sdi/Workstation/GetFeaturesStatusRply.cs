@@ -19,7 +19,7 @@ namespace QuataTro.Sdi.Workstation
 		{
 		}
 
-		public GetFeaturesStatusRply( GetFeaturesStatusRqst rqst ) : base ( (WorkstationSdiMessage) rqst )
+		public GetFeaturesStatusRply( GetFeaturesStatusRqst rqst ) : base ( rqst )
 		{
 		}
 		
@@ -38,11 +38,11 @@ namespace QuataTro.Sdi.Workstation
 
 		public override void Write( IBinaryWriter writer, bool isRetry )
 		{
-			Hdr.MsgSize = (uint) ( WorkstationSdiHeader.SizeOf + 4 );
+			Hdr.MsgSize = WorkstationSdiHeader.SizeOf + 4;
 
 			foreach (string message in m_WorkstationIntercomMessages)
 			{
-				Hdr.MsgSize += (uint) (System.Text.Encoding.UTF8.GetByteCount(message) + (uint) SdiMessage.LpStrLen );
+				Hdr.MsgSize += (uint) (System.Text.Encoding.UTF8.GetByteCount(message) + SdiMessage.LpStrLen );
 			}
 	
 			this.WriteFullHeader( writer, isRetry );

@@ -24,7 +24,7 @@ namespace QuataTro.Sdi.Workstation
 
 		}
 
-		public GetHistorianDataSourcesRply( GetHistorianDataSourcesRqst rqst ) : base ( (WorkstationSdiMessage) rqst )
+		public GetHistorianDataSourcesRply( GetHistorianDataSourcesRqst rqst ) : base ( rqst )
 		{
 
 		}
@@ -54,16 +54,16 @@ namespace QuataTro.Sdi.Workstation
 
 		public override void Write( IBinaryWriter writer, bool isRetry )
 		{
-			Hdr.MsgSize = (uint) ( WorkstationSdiHeader.SizeOf + 4 );
+			Hdr.MsgSize = WorkstationSdiHeader.SizeOf + 4;
 
 			foreach( string hist in m_Historians )
 			{
-					Hdr.MsgSize += (uint)(System.Text.Encoding.UTF8.GetByteCount(hist) + (uint) SdiMessage.LpStrLen);
+					Hdr.MsgSize += (uint)(System.Text.Encoding.UTF8.GetByteCount(hist) + SdiMessage.LpStrLen);
 			}
 				
 			foreach( string histpath in m_HistorianPaths )
 			{
-				Hdr.MsgSize += (uint)(System.Text.Encoding.UTF8.GetByteCount(histpath) + (uint) SdiMessage.LpStrLen);
+				Hdr.MsgSize += (uint)(System.Text.Encoding.UTF8.GetByteCount(histpath) + SdiMessage.LpStrLen);
 			}
 				
 			this.WriteFullHeader( writer, isRetry );

@@ -69,15 +69,15 @@ namespace QuataTro.Sdi.Workstation
 
 		public override void Write( IBinaryWriter writer, bool isRetry )
 		{
-			int varNameSizeInBytes = 8;
+			int payloadSize = 8;
 			
 			foreach ( string varName in this.VarNames )
 			{
-				varNameSizeInBytes += (int) (System.Text.Encoding.UTF8.GetByteCount(varName)
+				payloadSize += (int) (System.Text.Encoding.UTF8.GetByteCount(varName)
 					+ SdiMessage.LpStrLen);
 			}				
 			
-			this.Hdr.MsgSize = (uint)(WorkstationSdiHeader.SizeOf + varNameSizeInBytes);
+			this.Hdr.MsgSize = (uint)(WorkstationSdiHeader.SizeOf + payloadSize);
 
 			WriteFullHeader( writer, isRetry );
 
@@ -99,8 +99,7 @@ namespace QuataTro.Sdi.Workstation
 			VarNames.Clear();
 			for( uint idx = 0; idx < numVars; idx++ )
 			{
-				string tmp = reader.ReadLpString();
-				VarNames.Add( tmp );
+				VarNames.Add( reader.ReadLpString() );
 			}
 		}
 	}

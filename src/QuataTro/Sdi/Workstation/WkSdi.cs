@@ -39,14 +39,13 @@ namespace QuataTro.Sdi.Workstation
             // get sdi header bytes
             m_SdiHeader.GetBytes().CopyTo( m_Buffer, 0 );
             // get this data
-            BitConverter.GetBytes( (int)m_WorkstationMsgType ).CopyTo( m_Buffer, 12 );
+            BitConverter.GetBytes( (int)m_WorkstationMsgType ).CopyTo( m_Buffer, (int)SdiHeader.SizeOf );
             return m_Buffer;
         }//GetBytes
 
         public override void Read(IBinaryReader reader)
         {
-            Int32 retMsgType = reader.ReadInt32();
-            m_WorkstationMsgType = (WorkstationSdiMsgType)retMsgType;
+            m_WorkstationMsgType = (WorkstationSdiMsgType)reader.ReadInt32();
         }//Read
 
         public WorkstationSdiMsgType WorkstationSdiMsgType
